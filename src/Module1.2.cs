@@ -15,7 +15,7 @@ internal unsafe partial class Module1
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 528);
     Control control = null;
     if (site != null)
-      control = ctn(site);
+      control = GetControlFromSite(site);
     return (DataGridView) control;
   }
 
@@ -114,9 +114,9 @@ internal unsafe partial class Module1
 
   internal static void DataValuesPageSetListItems(DataValuesPage* b, ListItemData* pListItems) {
     if (*(int*) ((byte*) b + 532) != 0) {
-      ScriptDs* dataSource = ddw(b, exc(pListItems));
-      ews(*(int*) ((byte*) b + 532));
-      ewt(*(int*) ((byte*) b + 532), dataSource);
+      ScriptDs* dataSource = ddw(b, exc((SListSourceMirage*) pListItems));
+      ews((SListSourceMirage*) *(int*) ((byte*) b + 532));
+      ewt((SListSourceMirage*) *(int*) ((byte*) b + 532), dataSource);
     }
   }
 
@@ -149,19 +149,19 @@ internal unsafe partial class Module1
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
     if (site != null)
-      control = ctn(site);
+      control = GetControlFromSite(site);
     // A missing site leaves control null, so this call throws instead of returning a null handle.
     return (HWND__*) control.Handle.ToPointer();
   }
 
   internal static void WndGetWindowRect(CWnd* b, tagRECT* lpRect)
   {
-    GetWindowRect(*(int*) ((byte*) b + 32), lpRect);
+    GetWindowRect((HWND__*) *(int*) ((byte*) b + 32), lpRect);
   }
 
   internal static void ComboBoxResetContent(CComboBox* b)
   {
-    SendMessageW(*(int*) ((byte*) b + 32), 331U, 0U, 0);
+    SendMessageW((HWND__*) *(int*) ((byte*) b + 32), 331U, 0U, 0);
   }
 
   internal static DotNetPage* CreateDotNetPage(uint pageId) {
@@ -175,7 +175,7 @@ internal unsafe partial class Module1
     try {
       return (DotNetPage*) dct(page);
     } catch {
-      cxc((void*) page);
+      DeleteMemory((void*) page);
       throw;
     }
   }
@@ -189,7 +189,7 @@ internal unsafe partial class Module1
     try {
       return (DotNetDatasourcedPage*) dsl(page);
     } catch {
-      cxc((void*) page);
+      DeleteMemory((void*) page);
       throw;
     }
   }
@@ -241,7 +241,7 @@ internal unsafe partial class Module1
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
     if (site != null)
-      control = ctn(site);
+      control = GetControlFromSite(site);
     return (RevisionLogControl) control;
   }
 
@@ -255,7 +255,7 @@ internal unsafe partial class Module1
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
     if (site != null)
-      control = ctn(site);
+      control = GetControlFromSite(site);
     return (HWND__*) control.Handle.ToPointer();
   }
 
@@ -422,14 +422,14 @@ internal unsafe partial class Module1
 
   internal static int ProgressSetPos(CProgressCtrl* b, int nPos)
   {
-    return SendMessageW(*(int*) ((byte*) b + 32), 1026U, (uint) nPos, 0);
+    return SendMessageW((HWND__*) *(int*) ((byte*) b + 32), 1026U, (uint) nPos, 0);
   }
 
   internal static void ProgressSetRange(CProgressCtrl* b, short nLower, short nUpper)
   {
     // The range is packed into one 32-bit value with the low bound in the low 16 bits and the high
     // bound in the high 16 bits, e.g. 0..100 becomes 0x00640000.
-    SendMessageW(*(int*) ((byte*) b + 32), 1025U, 0U, (ushort) nUpper << 16 | (ushort) nLower);
+    SendMessageW((HWND__*) *(int*) ((byte*) b + 32), 1025U, 0U, (ushort) nUpper << 16 | (ushort) nLower);
   }
 
   internal static char* BstrGetPointer(ATL.CComBSTR* b)

@@ -47,7 +47,7 @@ internal partial class Module1
         Control control = null;
         if (site != null)
         {
-            control = ctn(site);
+            control = GetControlFromSite(site);
         }
         return (ScaleControl)control;
     }
@@ -143,7 +143,7 @@ internal partial class Module1
         Control control = null;
         if (site != null)
         {
-            control = ctn(site);
+            control = GetControlFromSite(site);
         }
         return (HWND__*)control.Handle.ToPointer();
     }
@@ -500,7 +500,7 @@ internal partial class Module1
         DataNavigationStrip strip = null;
         if (site != null)
         {
-            strip = (DataNavigationStrip)ctn(site);
+            strip = (DataNavigationStrip)GetControlFromSite(site);
         }
         if (strip != null)
         {
@@ -528,7 +528,7 @@ internal partial class Module1
                     Control control = null;
                     if (site != null)
                     {
-                        control = ctn(site);
+                        control = GetControlFromSite(site);
                     }
                     // The Shift-down flag below, set while key 16 is held, turns Tab into a
                     // backward move.
@@ -542,7 +542,7 @@ internal partial class Module1
                     Control control = null;
                     if (site != null)
                     {
-                        control = ctn(site);
+                        control = GetControlFromSite(site);
                     }
                     ((DataNavigationStrip)control).SimulateEnterKey();
                     return 1;
@@ -584,7 +584,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&cxc), (void*)memory);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)memory);
             }
         }
         *(BTWinFormsDataNavigator**)b = navigator;
@@ -933,7 +933,7 @@ internal partial class Module1
     {
         if (GetGcRootTarget((void*)((nint)b + 12)) == null)
         {
-            ejd(b);
+            EnsureLocationManager(b);
         }
         LocationManager manager = (LocationManager)GetGcRootTarget((void*)((nint)b + 12));
         if (manager == null)

@@ -73,7 +73,7 @@ internal partial class Module1
         string description = null;
         if (resourceId != 0u)
         {
-            description = new string(GetStringBuffer(GetString(resourceId)));
+            description = new string(epk((ATL.dk*)GetString(resourceId)));
         }
 
         GCHandle nameHandle = (GCHandle)new IntPtr(*(int*)((nint)b + 0x14));
@@ -277,7 +277,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseMfcWindow(Microsoft.VisualC.MFC.WinFormsControlWrapper* b)
     {
-        DestroyControlWindow((CWnd*)b);
+        exq((CWnd*)b);
     }
 
     /// <summary>
@@ -290,7 +290,7 @@ internal partial class Module1
         Control control = null;
         if (site != null)
         {
-            control = GetSiteControl(site);
+            control = GetControlFromSite(site);
         }
 
         return (HWND__*)control.Handle.ToPointer();

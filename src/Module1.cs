@@ -387,7 +387,7 @@ internal partial class Module1
 
 	internal unsafe static void CompleteDataServicesLogging()
 	{
-		XMLReturnPrintDataSingleton* ptr = (XMLReturnPrintDataSingleton*)Module1.dbh();
+		XMLReturnPrintDataSingleton* ptr = (XMLReturnPrintDataSingleton*)Module1.GetReturnPrintData();
 		if (ptr != null)
 		{
 			// Logging completes only when the print-data singleton exists.
@@ -460,7 +460,7 @@ internal partial class Module1
 		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
 		if (ptr != null)
 		{
-			Module1.dhv(ptr);
+			Module1.PublisherIncrementCounter1(ptr);
 		}
 	}
 
@@ -469,7 +469,7 @@ internal partial class Module1
 		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
 		if (ptr != null)
 		{
-			Module1.dhw(ptr);
+			Module1.PublisherIncrementCounter2(ptr);
 		}
 	}
 
@@ -478,7 +478,7 @@ internal partial class Module1
 		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
 		if (ptr != null)
 		{
-			Module1.dhx(ptr, nSize);
+			Module1.PublisherSetRawValue(ptr, nSize);
 		}
 	}
 
@@ -692,7 +692,7 @@ internal partial class Module1
 				// Tab from dialog item 601 moves focus into the grid and the key is consumed.
 				if (!flag2 && focusWnd == itemWnd)
 				{
-					Module1.ddp(b, dataGridView, 0, false);
+					Module1.DataValuesPageSelectCell(b, dataGridView, 0, 0);
 					return 1;
 				}
 			}
@@ -736,7 +736,7 @@ internal partial class Module1
 					// one is kept.
 					if (Module1.exc((SListSourceMirage*)(*(int*)((byte*)b + 532))) == null)
 					{
-						ScriptDs* ds = Module1.ddw(b, 0);
+						ScriptDs* ds = Module1.ddw(b, (ScriptDs*)0);
 						int num2 = *(int*)((byte*)b + 532);
 						if (num2 != 0)
 						{
@@ -798,7 +798,7 @@ internal partial class Module1
 			// value only after the read.
 			Module1.ddn(b, DataValuesPage.EReadReason.SourceChanged);
 			*(int*)((byte*)b + 584) = num;
-			Module1.dds(b);
+			Module1.DataValuesPageUpdateGridColors(b);
 		}
 	}
 
@@ -847,6 +847,6 @@ internal partial class Module1
 		*(bool*)((byte*)b + 589) = flag;
 		byte b2 = (byte)(flag ? 0 : 1);
 		Module1.ewy((DataValuesMirage*)((byte*)b + 536), b2 != 0);
-		Module1.dds(b);
+		Module1.DataValuesPageUpdateGridColors(b);
 	}
 }
