@@ -23,15 +23,6 @@ namespace Seagull.BtSystem
     {
         public bool SystemDbIsSetup => throw new System.NotImplementedException();
     }
-    /// <summary>The system database's schema version against the one this program needs.</summary>
-    public static class SDbUpgradeAdvisor
-    {
-        public const int RequiredVersion = 3;
-
-        public static int DatabaseVersion { get; set; } = RequiredVersion;
-
-        public static bool IsUpgradeRequired() => DatabaseVersion < RequiredVersion;
-    }
 }
 
 internal unsafe partial class Module1

@@ -2,7 +2,9 @@
 // singleton. The spooler is played by whoever calls EventMonitor.Report.
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct XMLReturnPrintDataSingleton { }
+/// <summary>The print-data singleton: +0 enabled (int), +4 pages printed (int), +8 the print job's
+/// guid (_GUID).</summary>
+[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct XMLReturnPrintDataSingleton { }
 
 namespace Maestro.Interface
 {

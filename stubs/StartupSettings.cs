@@ -66,3 +66,15 @@ namespace Seagull.Framework.Utility
         }
     }
 }
+namespace Seagull.BtSystem
+{
+    /// <summary>The system database's schema version against the one this program needs.</summary>
+    public static class SDbUpgradeAdvisor
+    {
+        public const int RequiredVersion = 3;
+
+        public static int DatabaseVersion { get; set; } = RequiredVersion;
+
+        public static bool IsUpgradeRequired() => DatabaseVersion < RequiredVersion;
+    }
+}
