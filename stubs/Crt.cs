@@ -198,11 +198,13 @@ internal unsafe partial class Module1
     internal static bool __nativeclrheader_is_managed;
     internal static bool __nativeclrheader_is_clean_dynamic;
     internal static bool __nativeclrheader_is_mixed_dynamic;
-    internal static delegate*<void>* __onexitbegin_m;
-    internal static delegate*<void>* __onexitend_m;
+    // The exit lists hold function pointers. Mono cannot load a field typed as a pointer to a
+    // function pointer, so the lists are kept as void*.
+    internal static void* __onexitbegin_m;
+    internal static void* __onexitend_m;
     internal static uint __exit_list_size_m;
-    internal static delegate*<void>* __onexitbegin_app_domain;
-    internal static delegate*<void>* __onexitend_app_domain;
+    internal static void* __onexitbegin_app_domain;
+    internal static void* __onexitend_app_domain;
     internal static uint __exit_list_size_app_domain;
     internal static int _cpp_exit_req;
     internal static int _app_exit_flag;
@@ -301,7 +303,9 @@ internal unsafe partial class Module1
         AppDomain.CurrentDomain.DomainUnload -= handler;
     }
 
-    private static void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end)
+    /// <summary>Runs a list's functions last to first and frees it. (Mono cannot pass these
+    /// function-pointer fields by reference, so each caller takes them out first.)</summary>
+    private static void RunExitList(IntPtr* begin, IntPtr* end)
     {
         if (begin == null)
         {
@@ -310,25 +314,30 @@ internal unsafe partial class Module1
         while (end > begin)
         {
             end--;
-            delegate*<void> fn = *end;
-            if (fn != null)
+            if (*end != IntPtr.Zero)
             {
-                fn();
+                ((delegate*<void>)*end)();
             }
         }
         Marshal.FreeHGlobal((IntPtr)begin);
-        begin = null;
-        end = null;
     }
 
     internal static void _app_exit_callback()
     {
-        RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+        IntPtr* begin = (IntPtr*)__onexitbegin_app_domain;
+        IntPtr* end = (IntPtr*)__onexitend_app_domain;
+        __onexitbegin_app_domain = null;
+        __onexitend_app_domain = null;
+        RunExitList(begin, end);
     }
 
     internal static void _exit_callback()
     {
-        RunExitList(ref __onexitbegin_m, ref __onexitend_m);
+        IntPtr* begin = (IntPtr*)__onexitbegin_m;
+        IntPtr* end = (IntPtr*)__onexitend_m;
+        __onexitbegin_m = null;
+        __onexitend_m = null;
+        RunExitList(begin, end);
     }
 
     internal static void _cexit()
@@ -342,15 +351,19 @@ internal unsafe partial class Module1
             return -1;
         }
         // The list was sized for 4-byte entries: size * 4 bytes.
-        if ((__onexitend_m - __onexitbegin_m + 1) * sizeof(IntPtr) > __exit_list_size_m * 4)
+        IntPtr* begin = (IntPtr*)__onexitbegin_m;
+        IntPtr* end = (IntPtr*)__onexitend_m;
+        if ((end - begin + 1) * sizeof(IntPtr) > __exit_list_size_m * 4)
         {
             uint size = __exit_list_size_m * 2;
-            IntPtr grown = Marshal.ReAllocHGlobal((IntPtr)__onexitbegin_m, new IntPtr(size * 4));
-            __onexitend_m = (delegate*<void>*)grown + (__onexitend_m - __onexitbegin_m);
-            __onexitbegin_m = (delegate*<void>*)grown;
+            IntPtr grown = Marshal.ReAllocHGlobal((IntPtr)begin, new IntPtr(size * 4));
+            end = (IntPtr*)grown + (end - begin);
+            begin = (IntPtr*)grown;
+            __onexitbegin_m = begin;
             __exit_list_size_m = size;
         }
-        *__onexitend_m++ = (delegate*<void>)_encode_pointer(func);
+        *end = (IntPtr)_encode_pointer(func);
+        __onexitend_m = end + 1;
         return 0;
     }
 
