@@ -266,4 +266,45 @@ internal partial class JobEventsMonitor : IDisposable
         Dispose(true);
         GC.SuppressFinalize(this);
     }
+
+    /// <summary>
+    /// Starts monitoring one job. A job still being monitored is unsubscribed first, so that only
+    /// the new job's events reach the handlers.
+    /// </summary>
+    public static void Initialize(string printerName, uint spoolerId)
+    {
+        if (m_initialized)
+        {
+            UnsubscribeEvents();
+        }
+        m_printerName = printerName;
+        m_spoolerId = spoolerId;
+        m_completed = false;
+        m_completedEvent.Reset();
+        m_eventMonitor.SubscribeJobEvents(printerName, spoolerId, OnJobSpooled, OnJobStarted, OnJobSent, OnJobPrinted, OnJobPaused, OnJobResumed, OnJobError, OnJobCancelled, OnJobCompleted);
+        m_eventMonitor.ErrorHandler = ErrorHandler;
+        m_initialized = true;
+        m_wasInitialized = true;
+    }
+
+    /// <summary>
+    /// Puts the monitor back as the static constructor leaves it. The completed event is kept (its
+    /// handle may be held by the native half) and only reset.
+    /// </summary>
+    public static unsafe void Reset()
+    {
+        if (m_initialized)
+        {
+            UnsubscribeEvents();
+        }
+        m_initialized = false;
+        m_wasInitialized = false;
+        m_completed = false;
+        m_spoolerId = 0u;
+        m_printerName = null;
+        m_completedEvent.Reset();
+        m_lastStatus = string.Empty;
+        IntPtr description = new IntPtr((void*)Module1.epk((ATL.dk*)Module1.GetString(34149u)));
+        m_lastStatusDescription = Marshal.PtrToStringUni(description);
+    }
 }
