@@ -1,4 +1,9 @@
 // Stand-in: the rich-text view and dialog (native half) and the view manager.
+// RichTextDotNetView: +0 its name (CString), +4 the content version, +8 the changed count (edits
+// since the last rendering), +84 the text lines (CStringArray), +112 the temp file path (CString),
+// +116 the mode, +128 the rendered size in bytes, +144 the version last rendered.
+using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential, Size = 148)] internal struct RichTextDotNetView { }
@@ -9,16 +14,53 @@ using System.Runtime.InteropServices;
 
 namespace BarTender.Managed
 {
+    /// <summary>The rendered views, by name.</summary>
     public static class RichTextViewManager
     {
-        public static void RemoveView(string name) => throw new System.NotImplementedException();
+        internal static readonly HashSet<string> Views = new HashSet<string>();
+
+        public static void RemoveView(string name)
+        {
+            Views.Remove(name);
+        }
     }
 }
 
 internal unsafe partial class Module1
 {
-    internal static bool ecc(RichTextDotNetView* b) => throw new System.NotImplementedException();
-    internal static uint eci(RichTextDotNetView* b) => throw new System.NotImplementedException();
-    internal static void ece(RichTextDotNetView* b) => throw new System.NotImplementedException();
-    internal static int DeleteFileW(char* lpFileName) => throw new System.NotImplementedException();
+    internal static bool ecc(RichTextDotNetView* b) => *(int*)((byte*)b + 8) != 0;
+
+    internal static uint eci(RichTextDotNetView* b) => *(uint*)((byte*)b + 4);
+
+    /// <summary>Renders the lines into a new temp file, registers the view under its name and
+    /// clears the changed count.</summary>
+    internal static void ece(RichTextDotNetView* b)
+    {
+        byte* v = (byte*)b;
+        var lines = new string[*(int*)(v + 92)];
+        for (int i = 0; i < lines.Length; i++)
+        {
+            lines[i] = new string(epk((ATL.dk*)(*(int*)(v + 88) + i * 4)));
+        }
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "{\\rtf1 " + string.Join("\\par ", lines) + "}");
+        fixed (char* p = path)
+        {
+            epj((ATL.az*)(v + 112), p);
+        }
+        *(int*)(v + 128) = (int)new FileInfo(path).Length;
+        *(int*)(v + 8) = 0;
+        BarTender.Managed.RichTextViewManager.Views.Add(new string(epk((ATL.dk*)b)));
+    }
+
+    internal static int DeleteFileW(char* lpFileName)
+    {
+        string path = new string(lpFileName);
+        if (!File.Exists(path))
+        {
+            return 0;
+        }
+        File.Delete(path);
+        return 1;
+    }
 }
