@@ -4,6 +4,11 @@ using System.Windows.Forms;
 /// <summary>
 /// The data-values property page. The grid's CellValueChanged reaches the page through the
 /// proxy; the proxy must be detached before the native page is destroyed.
+/// Layout: +0 the CPropertyPage (window at +32), +192 the source SComboBox, +348 the read-only
+/// SCheckBox, +444 the CWnd* shown for a database source, +448 the grid's CWnd (site at +528),
+/// +532 the SListSourceMirage*, +536 the DataValuesMirage, +576 the grid's delegate map (GC
+/// handle at +580), +584 the cached source selection, +589 values follow the text, +597 forces
+/// a source update.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 600)]
 internal unsafe struct DataValuesPage

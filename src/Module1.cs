@@ -794,8 +794,8 @@ internal partial class Module1
 				byte b2 = (byte)((*(byte*)((byte*)b + 589)) == 0 ? 1 : 0);
 				Module1.ewy((DataValuesMirage*)((byte*)b + 536), b2 != 0);
 			}
-			// Re-read happens before the new selection is cached, so dds sees the updated cached
-			// value only after the read.
+			// Re-read happens before the new selection is cached, so DataValuesPageUpdateGridColors
+			// sees the updated cached value only after the read.
 			Module1.ddn(b, DataValuesPage.EReadReason.SourceChanged);
 			*(int*)((byte*)b + 584) = num;
 			Module1.DataValuesPageUpdateGridColors(b);
