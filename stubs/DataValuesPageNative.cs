@@ -79,7 +79,7 @@ internal unsafe partial class Module1
     {
         if (*(int*)((byte*)b + 32) == 0)
         {
-            AttachControl(b, ControlOf(ewk((CWnd*)*(int*)((byte*)pDX + 4), id)));
+            AttachControl(b, ControlOf((CWnd*)*(int*)((byte*)pDX + 4)).Controls.Find(id.ToString(), false)[0]);
         }
     }
 

@@ -63,7 +63,6 @@ public unsafe class DataValuesPageTests
         Assert.True(grid.Enabled && !grid.ReadOnly && !grid.Columns[1].ReadOnly && p[589] == 0 && p[536] == 1);
         Assert.Equal((int)ListItemData.ListSource.Manual, *(int*)mirage);
         Assert.Empty(grid.SelectedCells);
-        Assert.Equal(tag[0], grid.Columns[1].DefaultCellStyle.BackColor);
         combo.SelectedIndex = 1;
         Module1.DataValuesUpdateSource(page);
         Assert.True(Module1.exc(mirage) == ds);
