@@ -1,10 +1,30 @@
-// Stand-in: the scale page's native half.
+// Stand-in: the scale page's native half (its MFC property page). +1012 the status text window,
+// +1388 the hosted scale control (site at +1468), +1584/+1588/+1592 the gcroots of the settings,
+// the scales depot and the scale-models depot, +1604 the connected byte, +1605 the enabled state
+// of the page's setting controls, which dtm sets.
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Seagull.Controls.ScaleInput;
+using Seagull.Scales.Configuration;
 
 [StructLayout(LayoutKind.Sequential, Size = 1612)] internal struct ScalePage { }
 
 internal unsafe partial class Module1
 {
-    internal static ScalePage* dsl(ScalePage* b) => throw new System.NotImplementedException();
-    internal static void dtm(ScalePage* b, bool bEnable) => throw new System.NotImplementedException();
+    internal static ScalePage* dsl(ScalePage* b)
+    {
+        byte* p = (byte*)b;
+        *(int*)(p + 1584) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new ScaleSettings()));
+        *(int*)(p + 1588) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(ScaleSupport.ReadScalesDepot()));
+        *(int*)(p + 1592) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(ScaleSupport.ReadScaleModelsDepot()));
+        AttachControl((CWnd*)(p + 1012), new Label());
+        HostControl((CWnd*)(p + 1388), new ScaleControl());
+        p[1605] = 1;
+        return b;
+    }
+
+    internal static void dtm(ScalePage* b, bool bEnable)
+    {
+        ((byte*)b)[1605] = bEnable ? (byte)1 : (byte)0;
+    }
 }
