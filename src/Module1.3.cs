@@ -168,11 +168,11 @@ internal partial class Module1
                 }
                 else
                 {
-                    fontHandle = *(void**)((nint)screenFont + 4);
+                    fontHandle = (void*)*(int*)((nint)screenFont + 4);
                 }
                 // Message 48 is WM_SETFONT. The last argument of 1 asks the control to redraw with
                 // the new font. A null handle sends zero, which selects the system font.
-                SendMessageW(*(HWND__**)((nint)pControl + 32), 48u, (uint)fontHandle, 1);
+                SendMessageW((HWND__*)*(int*)((nint)pControl + 32), 48u, (uint)fontHandle, 1);
             }
         }
     }
@@ -183,10 +183,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void UpdateTextDirectionStyle(TextControlView* b)
     {
-        TextControlData* data = *(TextControlData**)((nint)b + 580);
+        TextControlData* data = (TextControlData*)*(int*)((nint)b + 580);
         if (data != null)
         {
-            CWnd* editControl = *(CWnd**)((nint)b + 568);
+            CWnd* editControl = (CWnd*)*(int*)((nint)b + 568);
             if (editControl != null)
             {
                 if (exf(data) == 2)
@@ -208,14 +208,14 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void UpdatePlacementCommand(TextControlView* b)
     {
-        TextControlData* data = *(TextControlData**)((nint)b + 580);
+        TextControlData* data = (TextControlData*)*(int*)((nint)b + 580);
         if (data != null && fdk(data) != null)
         {
-            FormatDoc* document = *(FormatDoc**)((nint)b + 456);
+            FormatDoc* document = (FormatDoc*)*(int*)((nint)b + 456);
             if (document != null)
             {
                 SelectionManager* selection = ffp(document);
-                CWnd* commandTarget = *(CWnd**)((nint)b + 692);
+                CWnd* commandTarget = (CWnd*)*(int*)((nint)b + 692);
                 if (commandTarget != null && selection != null)
                 {
                     TextControlData* selected;
@@ -227,11 +227,11 @@ internal partial class Module1
                     }
                     else
                     {
-                        selected = *(TextControlData**)((nint)selection + 140);
+                        selected = (TextControlData*)*(int*)((nint)selection + 140);
                     }
                     // The data pointer is read again here because the calls above may have
                     // replaced the view's data.
-                    data = *(TextControlData**)((nint)b + 580);
+                    data = (TextControlData*)*(int*)((nint)b + 580);
                     if (selected == data && ffs(data) != (TextControlData.Placement)2)
                     {
                         uint commandId;
