@@ -109,7 +109,7 @@ public unsafe class ScaleTests
         Timer timer = new Timer { Interval = 100 };
         timer.Tick += (s, e) =>
         {
-            dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible);
+            dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
             if (dialog == null)
             {
                 return;
