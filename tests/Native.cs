@@ -7,28 +7,28 @@ using Xunit;
 /// <summary>What the native half hands the module: native strings, CStrings and blocks.</summary>
 internal static unsafe class Native
 {
-    public static char* Str(string text) => Module1.NewStringBlock(text);
+  public static char* Str(string text) => Module1.NewStringBlock(text);
 
-    public static ATL.az* CString(string text)
+  public static ATL.az* CString(string text)
+  {
+    ATL.az* s = (ATL.az*)Module1.malloc(4);
+    if (text != null)
     {
-        ATL.az* s = (ATL.az*)Module1.malloc(4);
-        if (text != null)
-        {
-            Module1.epj(s, Str(text));
-        }
-        return s;
+      Module1.epj(s, Str(text));
     }
+    return s;
+  }
 
-    public static string Text(ATL.az* s) => new string(Module1.epk((ATL.dk*)s));
+  public static string Text(ATL.az* s) => new string(Module1.epk((ATL.dk*)s));
 
-    public static byte* Block(uint size) => (byte*)Module1.@new(size);
+  public static byte* Block(uint size) => (byte*)Module1.@new(size);
 
-    /// <summary>A shown form, as the program's main window.</summary>
-    public static Form ShownForm()
-    {
-        Form form = new Form();
-        form.Show();
-        Application.DoEvents();
-        return form;
-    }
+  /// <summary>A shown form, as the program's main window.</summary>
+  public static Form ShownForm()
+  {
+    Form form = new Form();
+    form.Show();
+    Application.DoEvents();
+    return form;
+  }
 }
