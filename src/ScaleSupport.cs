@@ -71,7 +71,7 @@ internal static unsafe class ScaleSupport
             {
                 return false;
             }
-            Assign(selectedScaleName, (string)list.SelectedItem);
+            Module1.epj(selectedScaleName, (string)list.SelectedItem);
             return true;
         }
     }
@@ -88,7 +88,7 @@ internal static unsafe class ScaleSupport
 
     public static void GetDefaultControlXmlData(ATL.az* xmlData)
     {
-        Assign(xmlData, ToXml(new ScaleSettings()));
+        Module1.epj(xmlData, ToXml(new ScaleSettings()));
     }
 
     /// <summary>Names the depot's default scale in the settings XML; empty XML is taken as the
@@ -104,7 +104,7 @@ internal static unsafe class ScaleSupport
             }
         }
         settings.ScaleName = ReadScalesDepot().DefaultScaleName;
-        Assign(xmlData, ToXml(settings));
+        Module1.epj(xmlData, ToXml(settings));
     }
 
     private static string ToXml(ScaleSettings settings)
@@ -112,13 +112,5 @@ internal static unsafe class ScaleSupport
         StringWriter writer = new StringWriter();
         new XmlSerializer(typeof(ScaleSettings)).Serialize(writer, settings);
         return writer.ToString();
-    }
-
-    private static void Assign(ATL.az* s, string text)
-    {
-        fixed (char* p = text)
-        {
-            Module1.epj(s, p);
-        }
     }
 }

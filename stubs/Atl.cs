@@ -50,6 +50,14 @@ internal unsafe partial class Module1
         free(old);
     }
 
+    internal static void epj(ATL.az* s, string text)
+    {
+        fixed (char* p = text)
+        {
+            epj(s, p);
+        }
+    }
+
     internal static void epj(ATL.az* s, ATL.az* text)
     {
         epj(s, epk((ATL.dk*)text));
@@ -88,15 +96,14 @@ internal unsafe partial class Module1
     internal static ATL.az* GetString(uint id)
     {
         ATL.az* s = (ATL.az*)malloc(4);
-        *(int*)s = (int)NewStringBlock("#" + id);
+        epj(s, "#" + id);
         return s;
     }
 
     /// <summary>CString::LoadString.</summary>
     internal static int fjl(ATL.az* s, uint id)
     {
-        epv(s);
-        *(int*)s = (int)NewStringBlock("#" + id);
+        epj(s, "#" + id);
         return 1;
     }
 

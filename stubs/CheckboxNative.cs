@@ -81,7 +81,7 @@ internal unsafe partial class Module1
         }
     }
 
-    private static Stream ArchiveStream(CArchive* ar) => (Stream)GCHandle.FromIntPtr(new IntPtr(*(int*)ar)).Target;
+    private static Stream ArchiveStream(CArchive* ar) => (Stream)GetGcRootTarget(ar);
 
     private static BinaryReader Reader(CArchive* ar) => new BinaryReader(ArchiveStream(ar), Encoding.Unicode, true);
 
@@ -147,11 +147,7 @@ internal unsafe partial class Module1
         {
             throw new EndOfStreamException();
         }
-        string text = charSize == 2 ? Encoding.Unicode.GetString(bytes) : Encoding.GetEncoding(28591).GetString(bytes);
-        fixed (char* p = text)
-        {
-            epj(str, p);
-        }
+        epj(str, charSize == 2 ? Encoding.Unicode.GetString(bytes) : Encoding.GetEncoding(28591).GetString(bytes));
     }
 
     internal static void cwr(CArchive* ar, int i)

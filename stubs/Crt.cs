@@ -251,8 +251,7 @@ internal unsafe partial class Module1
     {
         if (*(int*)b != 0)
         {
-            GCHandle.FromIntPtr(new IntPtr(*(int*)b)).Free();
-            *(int*)b = 0;
+            FreeGcRootSlot(b);
         }
     }
 
@@ -263,7 +262,7 @@ internal unsafe partial class Module1
         handle.Target = message;
     }
 
-    internal static string GetErrorMessage(LanguageSupport* b) => (string)GCHandle.FromIntPtr(new IntPtr(*(int*)b)).Target;
+    internal static string GetErrorMessage(LanguageSupport* b) => (string)GetGcRootTarget(b);
 
     internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     {

@@ -177,11 +177,9 @@ internal unsafe partial class Module1
     /// <summary>~ScriptEventAssistant: frees its helper's gcroot.</summary>
     internal static void evj(ScriptEventAssistant* b)
     {
-        int handle = *(int*)((byte*)b + 4);
-        if (handle != 0)
+        if (*(int*)((byte*)b + 4) != 0)
         {
-            GCHandle.FromIntPtr(new IntPtr(handle)).Free();
-            *(int*)((byte*)b + 4) = 0;
+            FreeGcRootSlot((byte*)b + 4);
         }
     }
 }

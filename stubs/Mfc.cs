@@ -81,7 +81,7 @@ internal unsafe partial class Module1
         byte* site = (byte*)*(int*)((byte*)b + 80);
         if (site != null)
         {
-            GCHandle.FromIntPtr(new IntPtr(*(int*)(site + 240))).Free();
+            FreeGcRootSlot(site + 240);
             free(site);
             *(int*)((byte*)b + 80) = 0;
         }

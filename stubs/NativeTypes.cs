@@ -14,7 +14,7 @@ public struct CWnd { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct tagMSG { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct tagRECT { }
 [StructLayout(LayoutKind.Sequential, Size = 92)] internal struct tagLOGFONTW { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CPoint { public int x, y; }
+[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CPoint { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CRect { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CSize { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CObject { }

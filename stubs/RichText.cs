@@ -44,10 +44,7 @@ internal unsafe partial class Module1
         }
         string path = Path.GetTempFileName();
         File.WriteAllText(path, "{\\rtf1 " + string.Join("\\par ", lines) + "}");
-        fixed (char* p = path)
-        {
-            epj((ATL.az*)(v + 112), p);
-        }
+        epj((ATL.az*)(v + 112), path);
         *(int*)(v + 128) = (int)new FileInfo(path).Length;
         *(int*)(v + 8) = 0;
         BarTender.Managed.RichTextViewManager.Views.Add(new string(epk((ATL.dk*)b)));
