@@ -13,7 +13,7 @@ internal static unsafe class ScaleSupport
     private static string s_scalesDepotFile = Shipped("ScalesDepot.xml");
     private static string s_scaleModelsDepotFile = Shipped("ScaleModelsDepot.xml");
 
-    private static string Shipped(string name) => Path.Combine(Path.GetDirectoryName(new Uri(typeof(ScaleSupport).Assembly.CodeBase).LocalPath), "Data", name);
+    private static string Shipped(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name);
 
     internal static ScalesDepot ReadScalesDepot() => Read<ScalesDepot>(s_scalesDepotFile);
 
