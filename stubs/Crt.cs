@@ -285,6 +285,7 @@ internal unsafe partial class Module1
         __nativeclrheader_is_managed = true;
         AppDomain.CurrentDomain.DomainUnload += OnAppDomainUnload;
         __native_startup_state = 2;
+        _cpp_exit_req = 1;
     }
 
     internal static void ProcessDetachEvent()

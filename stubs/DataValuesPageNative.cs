@@ -35,7 +35,7 @@ internal unsafe partial class Module1
         UserControl page = new UserControl { Size = new Size(320, 280) };
         ComboBox combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         combo.Items.AddRange(Enum.GetNames(typeof(ListItemData.ListSource)));
-        Control[] items = { combo, new CheckBox(), new Button { Visible = false }, new Button(), new Panel { Height = 150 } };
+        Control[] items = { combo, new CheckBox { AutoCheck = false }, new Button { Visible = false }, new Button(), new Panel { Height = 150 } };
         int[] ids = { DataValuesComboId, DataValuesCheckId, DataValuesDbWindowId, 601, 603 };
         for (int i = 0; i < items.Length; i++)
         {

@@ -188,7 +188,7 @@ internal unsafe partial class Module1
             {
                 ProgressBar bar = (ProgressBar)c;
                 int previous = bar.Value;
-                bar.Value = (int)wParam;
+                bar.Value = Math.Min(Math.Max((int)wParam, bar.Minimum), bar.Maximum);
                 return previous;
             }
         }

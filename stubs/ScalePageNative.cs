@@ -17,8 +17,12 @@ internal unsafe partial class Module1
         *(int*)(p + 1584) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new ScaleSettings()));
         *(int*)(p + 1588) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(ScaleSupport.ReadScalesDepot()));
         *(int*)(p + 1592) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(ScaleSupport.ReadScaleModelsDepot()));
-        AttachControl((CWnd*)(p + 1012), new Label());
-        HostControl((CWnd*)(p + 1388), new ScaleControl());
+        Control status = new Label(), scale = new ScaleControl { Top = 30 };
+        UserControl page = new UserControl();
+        page.Controls.AddRange(new[] { status, scale });
+        AttachControl((CWnd*)b, page);
+        AttachControl((CWnd*)(p + 1012), status);
+        HostControl((CWnd*)(p + 1388), scale);
         p[1605] = 1;
         return b;
     }

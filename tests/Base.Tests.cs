@@ -115,11 +115,13 @@ public unsafe class ModuleLoadTests
   [Fact]
   public void ExitListsRunOnceAndClearTheHeader()
   {
+    LanguageSupport* scope = Module1.BeginNativeScope((LanguageSupport*)Native.Block(8));
+    Module1.InitializeNativeModule(scope);
     Assert.Equal(1, Module1._initatexit_app_domain());
     IntPtr* end = (IntPtr*)Module1.__onexitend_app_domain;
     *end = (IntPtr)(delegate*<void>)&CountExit;
     Module1.__onexitend_app_domain = end + 1;
-    Module1._cpp_exit_req = 1;
+    Module1.EndNativeScope(scope);
     Module1._app_exit_flag = 0;
     Module1.OnAppDomainUnload(null, EventArgs.Empty);
     Module1.OnAppDomainUnload(null, EventArgs.Empty);
@@ -222,9 +224,10 @@ public unsafe class DialogHelperTests
       form.Controls.Add(bar);
       form.Controls.Add(combo);
       CProgressCtrl* progress = (CProgressCtrl*)Module1.exr((HWND__*)bar.Handle);
-      Module1.ProgressSetRange(progress, 0, 100);
-      Module1.ProgressSetPos(progress, 40);
-      Assert.Equal(new[] { 0, 100, 40 }, new[] { bar.Minimum, bar.Maximum, bar.Value });
+      Module1.ProgressSetRange(progress, 5, 250);
+      Assert.Equal(5, Module1.ProgressSetPos(progress, 999));
+      Assert.Equal(250, Module1.ProgressSetPos(progress, 1));
+      Assert.Equal(new[] { 5, 250, 5 }, new[] { bar.Minimum, bar.Maximum, bar.Value });
       Module1.ComboBoxResetContent((CComboBox*)Module1.exr((HWND__*)combo.Handle));
       Assert.Empty(combo.Items);
     }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -69,6 +70,7 @@ public unsafe class DataValuesPageTests
 
     combo.SelectedIndex = 0;
     Module1.DataValuesUpdateSource(page);
+    typeof(CheckBox).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(check, new object[] { System.EventArgs.Empty });
     Module1.DataValuesOnCheckBoxClicked(page);
     Assert.True(check.Checked && grid.Columns[1].ReadOnly && p[589] == 1 && p[536] == 0);
     Assert.Equal(SystemColors.ButtonFace, grid.Columns[1].DefaultCellStyle.BackColor);

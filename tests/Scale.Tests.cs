@@ -57,6 +57,8 @@ public unsafe class ScaleTests
     Assert.Equal(new[] { false, false, false }, control.ButtonsShown);
     Assert.Equal("#170", Status(page));
     Assert.True(Module1.ControlOf((CWnd*)(page + 1012)).Enabled);
+    Control window = Module1.ControlOf((CWnd*)page);
+    Assert.True(window != null && window == control.Parent && window == Module1.ControlOf((CWnd*)(page + 1012)).Parent);
     Assert.Equal(1, page[1604]);
     Assert.Equal(0, page[1605]);
 
