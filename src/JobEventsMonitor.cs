@@ -67,8 +67,7 @@ internal partial class JobEventsMonitor : IDisposable
 
     /// <summary>
     /// This is the shared end-of-job path. It records pages printed when return data is enabled,
-    /// signals waiters, then unsubscribes and marks the monitor uninitialized. Waiters may wake
-    /// before unsubscription has finished.
+    /// unsubscribes and marks the monitor uninitialized, then signals waiters.
     /// </summary>
     private static unsafe void FinalizeJob(JobEventInfo eventInfo)
     {
@@ -78,10 +77,10 @@ internal partial class JobEventsMonitor : IDisposable
             Module1.SetPagesPrinted(returnData, 0, (int)eventInfo.PagesPrinted);
         }
 
-        m_completedEvent.Set();
         m_eventMonitor.UnsubscribeJobEvents(m_printerName, m_spoolerId);
         m_eventMonitor.ErrorHandler = null;
         m_initialized = false;
+        m_completedEvent.Set();
     }
 
     /// <summary>
@@ -230,10 +229,10 @@ internal partial class JobEventsMonitor : IDisposable
             Debug.Assert(false);
         }
 
-        m_completedEvent.Set();
         m_eventMonitor.UnsubscribeJobEvents(m_printerName, m_spoolerId);
         m_eventMonitor.ErrorHandler = null;
         m_initialized = false;
+        m_completedEvent.Set();
     }
 
     private static void UnsubscribeEvents()
