@@ -1,5 +1,5 @@
 // Stand-in: ATL/MFC strings (CStringW), the string table, registered window messages, and MFC's
-// string arrays and lists (convention 5, 7).
+// string arrays and lists. A string table entry reads "#id".
 using System;
 using System.Collections.Generic;
 
@@ -92,7 +92,7 @@ internal unsafe partial class Module1
     /// <summary>CString::Compare: ordinal, negative, zero or positive.</summary>
     internal static int eoo(ATL.az* s, char* text) => string.CompareOrdinal(new string(epk((ATL.dk*)s)), new string(text));
 
-    /// <summary>The string table is not in the source (convention 7): a string reads "#id".</summary>
+    /// <summary>The string table is not in the source: a string reads "#id".</summary>
     internal static ATL.az* GetString(uint id)
     {
         ATL.az* s = (ATL.az*)malloc(4);
@@ -107,7 +107,7 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    // The native string constants, declared without text (convention 7).
+    // The native string constants, declared without text.
     internal static char* blm;
     internal static char* bnt;
     internal static char* bps;

@@ -1,6 +1,6 @@
 // Stand-in: the data navigator's holder (native half), the program's current document, and the
-// maker's navigation strip. BTWinFormsDataNavigator: +32 the strip's window, +80 its site
-// (convention 4), +84 the delegate map (+88 its GC handle), +108 the Shift-down byte.
+// maker's navigation strip. BTWinFormsDataNavigator: +32 the strip's window, +80 its site, +84
+// the delegate map (+88 its GC handle), +108 the Shift-down byte.
 // FormatDoc: +196 the current record.
 using System;
 using System.Runtime.InteropServices;

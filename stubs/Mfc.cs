@@ -1,6 +1,6 @@
-// Stand-in: MFC windows over WinForms controls (convention 3, 4), the Win32 calls the module
-// makes, and MFC's exceptions (convention 9). A CWnd is a native block whose int at +32 is a
-// control's Handle; a hosted control's CWnd has its CWinFormsControlSite* at +80.
+// Stand-in: MFC windows over WinForms controls, the Win32 calls the module makes, and MFC's
+// exceptions (one exception type each). A CWnd is a native block whose int at +32 is a control's
+// Handle; a hosted control's CWnd has its CWinFormsControlSite* at +80.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -29,7 +29,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Hosts c in the CWnd block w: a site at +80 whose +240 holds a GC handle to the
-    /// events helper that names the control (convention 4).</summary>
+    /// events helper that names the control.</summary>
     internal static CWnd* HostControl(CWnd* w, Control c)
     {
         AttachControl(w, c);
@@ -150,7 +150,7 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    /// <summary>The messages the module sends (convention 3).</summary>
+    /// <summary>The messages the module sends.</summary>
     internal static int SendMessageW(HWND__* hWnd, uint msg, uint wParam, int lParam)
     {
         Control c = ControlFromHandle(hWnd);

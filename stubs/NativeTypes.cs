@@ -45,7 +45,7 @@ internal struct __POSITION { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct SStringW { }
 [StructLayout(LayoutKind.Sequential, Size = 32)] internal struct SDC { }
 
-// GC-root slots (convention 6): each is one int holding a GCHandle.
+// GC-root slots: each is one int holding a GCHandle.
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoGcRootA { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoGcRootB { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoGcRootC { }
@@ -78,7 +78,7 @@ internal struct __POSITION { }
 
 namespace ATL
 {
-    /// <summary>CStringW (convention 5): one slot holding a pointer to zero-terminated UTF-16.</summary>
+    /// <summary>CStringW: one slot holding a pointer to zero-terminated UTF-16.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct az { }
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct dk { }
     /// <summary>CTempBuffer: +0 the buffer pointer, +4 the inline storage.</summary>
@@ -90,7 +90,7 @@ namespace ATL
 
 namespace Microsoft.VisualC.MFC
 {
-    // CWinFormsControl<T>: a CWnd hosting a WinForms control (convention 4).
+    // CWinFormsControl<T>: a CWnd hosting a WinForms control (its site at +80).
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct fh { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct fo { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct gb { }
