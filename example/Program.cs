@@ -25,10 +25,10 @@ internal static unsafe class Program
             {
                 return Usage();
             }
-            ATL.az* status = (ATL.az*)Module1.malloc(4);
-            ATL.az* description = (ATL.az*)Module1.malloc(4);
+            ATL.CStringT* status = (ATL.CStringT*)Module1.malloc(4);
+            ATL.CStringT* description = (ATL.CStringT*)Module1.malloc(4);
             Module1.GetLastJobStatus(status, description);
-            Console.WriteLine("{0}: {1} ({2})", parts[0], new string(Module1.epk((ATL.dk*)status)), new string(Module1.epk((ATL.dk*)description)));
+            Console.WriteLine("{0}: {1} ({2})", parts[0], new string(Module1.SimpleStringGetString((ATL.CSimpleStringT*)status)), new string(Module1.SimpleStringGetString((ATL.CSimpleStringT*)description)));
         }
         Console.WriteLine(Module1.IsJobEventsMonitorCompleted()
             ? "job completed, " + *(int*)(printData + 4) + " page(s) recorded"

@@ -82,7 +82,7 @@ internal partial class Module1
             // called with true, the same call disconnecting makes, and the flag stays clear.
             if (GetScalePageScaleControl(b).StartConnection(scale, definition))
             {
-                fba(statusText, epk((ATL.dk*)GetString(170u)));
+                fba(statusText, SimpleStringGetString((ATL.CSimpleStringT*)GetString(170u)));
                 *(sbyte*)((nint)b + 1604) = 1;
             }
             else
@@ -104,19 +104,19 @@ internal partial class Module1
     {
         GetScalePageScaleControl(b).StopConnection();
         dtm(b, true);
-        fba((CWnd*)((nint)b + 1012), epk((ATL.dk*)GetString(171u)));
+        fba((CWnd*)((nint)b + 1012), SimpleStringGetString((ATL.CSimpleStringT*)GetString(171u)));
         ScaleSettings settings = (ScaleSettings)GetGcRootTarget((void*)((nint)b + 1584));
         GetScalePageScaleControl(b).SetViewMode((ViewMode)2, settings.ScaleAppearanceSettings.ShowCaptureButton, settings.ScaleAppearanceSettings.ShowTareButton, settings.ScaleAppearanceSettings.ShowClearTareWeightButton);
         *(sbyte*)((nint)b + 1604) = 0;
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeGcRoot(gj* b)
+    internal static unsafe void FreeGcRoot(GcRootScaleSettings* b)
     {
         FreeGcRootSlot(b);
     }
 
-    internal static unsafe ScaleSettings GetScaleSettings(gj* b)
+    internal static unsafe ScaleSettings GetScaleSettings(GcRootScaleSettings* b)
     {
         return (ScaleSettings)GetGcRootTarget(b);
     }
@@ -393,10 +393,10 @@ internal partial class Module1
     /// Adds the element at the current count, which is the array's size field, so it is appended.
     /// The index returned is the position of the new element.
     /// </summary>
-    internal static unsafe int CStringArrayAdd(CStringArray* b, ATL.az* newElement)
+    internal static unsafe int CStringArrayAdd(CStringArray* b, ATL.CStringT* newElement)
     {
         int index = *(int*)((nint)b + 8);
-        fic(b, index, newElement);
+        StringArraySetAtGrow(b, index, newElement);
         return index;
     }
 
@@ -434,17 +434,17 @@ internal partial class Module1
             *(int*)((nint)b + 144) = 0;
             // The view is removed from the manager under its name string before the temp file and
             // its path are cleared.
-            RichTextViewManager.RemoveView(new string(epk((ATL.dk*)b)));
-            ATL.dk* tempFile = (ATL.dk*)((nint)b + 112);
+            RichTextViewManager.RemoveView(new string(SimpleStringGetString((ATL.CSimpleStringT*)b)));
+            ATL.CSimpleStringT* tempFile = (ATL.CSimpleStringT*)((nint)b + 112);
             // The temp file is deleted only when a path is set. The path string is emptied
             // afterwards, so a second reset does not delete it again.
-            if (!eua(tempFile))
+            if (!SimpleStringIsEmpty(tempFile))
             {
-                DeleteFileW(epk(tempFile));
-                epw(tempFile);
+                DeleteFileW(SimpleStringGetString(tempFile));
+                SimpleStringEmpty(tempFile);
             }
             // Calling RemoveAt from 0 with a count of -1 clears the whole string array.
-            fil((CStringArray*)((nint)b + 84), 0, -1);
+            StringArrayRemoveAt((CStringArray*)((nint)b + 84), 0, -1);
         }
     }
 
@@ -464,11 +464,11 @@ internal partial class Module1
             return false;
         }
         // The previous temp output is always thrown away before rendering again.
-        ATL.dk* tempFile = (ATL.dk*)((nint)b + 112);
-        if (!eua(tempFile))
+        ATL.CSimpleStringT* tempFile = (ATL.CSimpleStringT*)((nint)b + 112);
+        if (!SimpleStringIsEmpty(tempFile))
         {
-            DeleteFileW(epk(tempFile));
-            epw(tempFile);
+            DeleteFileW(SimpleStringGetString(tempFile));
+            SimpleStringEmpty(tempFile);
         }
         *(sbyte*)((nint)b + 124) = 1;
         // Modes 1 and 2 return before ece runs, so the stored version is not updated and the next
@@ -491,7 +491,7 @@ internal partial class Module1
 
     internal static unsafe void CStringArrayRemoveAll(CStringArray* b)
     {
-        fil(b, 0, -1);
+        StringArrayRemoveAt(b, 0, -1);
     }
 
     internal static unsafe void BTWinFormsDataNavigatorAttachEvents(BTWinFormsDataNavigator* b)
@@ -504,7 +504,7 @@ internal partial class Module1
         }
         if (strip != null)
         {
-            msclr.delegate_map.@internal.hm* delegates = (msclr.delegate_map.@internal.hm*)((nint)b + 84);
+            msclr.delegate_map.@internal.DataNavigatorDelegateMap* delegates = (msclr.delegate_map.@internal.DataNavigatorDelegateMap*)((nint)b + 84);
             strip.RecordChanged += new DataNavigationStrip.RecordChangedEvent(GetDataNavigatorDelegateProxy(delegates, b).DataNavigationStrip_RecordChanged);
             strip.ConnectedChanged += new DataNavigationStrip.ConnectedChangedEvent(GetDataNavigatorDelegateProxy(delegates, b).DataNavigationStrip_ConnectedChanged);
         }
@@ -600,7 +600,7 @@ internal partial class Module1
     /// The delegate proxy is created lazily on first use and kept in the map's GC handle, so both
     /// event subscriptions share one proxy.
     /// </summary>
-    internal static unsafe BTWinFormsDataNavigator.delegate_proxy_type GetDataNavigatorDelegateProxy(msclr.delegate_map.@internal.hm* b, BTWinFormsDataNavigator* pNativeTarget)
+    internal static unsafe BTWinFormsDataNavigator.delegate_proxy_type GetDataNavigatorDelegateProxy(msclr.delegate_map.@internal.DataNavigatorDelegateMap* b, BTWinFormsDataNavigator* pNativeTarget)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)((nint)b + 4)));
         if (handle.Target == null)
@@ -693,12 +693,12 @@ internal partial class Module1
 
     internal static unsafe void SAboutDialogSetTitle(SAboutDialog* b, char* sTitle)
     {
-        epj((ATL.az*)((nint)b + 4), sTitle);
+        StringAssign((ATL.CStringT*)((nint)b + 4), sTitle);
     }
 
     internal static unsafe void SAboutDialogSetSubTitle(SAboutDialog* b, char* sSubTitle)
     {
-        epj((ATL.az*)((nint)b + 8), sSubTitle);
+        StringAssign((ATL.CStringT*)((nint)b + 8), sSubTitle);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -798,21 +798,21 @@ internal partial class Module1
             }
             // Elements are 4-byte string handles stored one after another starting from the array
             // pointer.
-            CStringArrayAdd(list, (ATL.az*)(*(int*)((nint)b + 40) + index * 4));
+            CStringArrayAdd(list, (ATL.CStringT*)(*(int*)((nint)b + 40) + index * 4));
         }
     }
 
     internal static unsafe void SRepositoryFileDialogSetTitle(SRepositoryFileDialog* b, int resourceId)
     {
-        fjl((ATL.az*)((nint)b + 80), (uint)resourceId);
+        StringLoadString((ATL.CStringT*)((nint)b + 80), (uint)resourceId);
     }
 
-    internal static unsafe void SRepositoryFileDialogSetFilterList(SRepositoryFileDialog* b, ATL.az* FilterList)
+    internal static unsafe void SRepositoryFileDialogSetFilterList(SRepositoryFileDialog* b, ATL.CStringT* FilterList)
     {
         // An empty filter list is ignored and leaves the current filter and its flag unchanged.
-        if (!eua((ATL.dk*)FilterList))
+        if (!SimpleStringIsEmpty((ATL.CSimpleStringT*)FilterList))
         {
-            epj((ATL.az*)((nint)b + 56), FilterList);
+            StringAssign((ATL.CStringT*)((nint)b + 56), FilterList);
             *(sbyte*)((nint)b + 120) = 0;
         }
     }
@@ -898,7 +898,7 @@ internal partial class Module1
         return ((Control)GetGcRootTarget((void*)((nint)b + 12))).IsDisposed;
     }
 
-    internal static unsafe SSymbolDialog.delegate_proxy_type GetSymbolDialogDelegateProxy(msclr.delegate_map.@internal.gr* b, SSymbolDialog* pNativeTarget)
+    internal static unsafe SSymbolDialog.delegate_proxy_type GetSymbolDialogDelegateProxy(msclr.delegate_map.@internal.SymbolDialogDelegateMap* b, SSymbolDialog* pNativeTarget)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)((nint)b + 4)));
         if (handle.Target == null)

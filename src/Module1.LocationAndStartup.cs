@@ -73,7 +73,7 @@ internal partial class Module1
         string description = null;
         if (resourceId != 0u)
         {
-            description = new string(epk((ATL.dk*)GetString(resourceId)));
+            description = new string(SimpleStringGetString((ATL.CSimpleStringT*)GetString(resourceId)));
         }
 
         GCHandle nameHandle = (GCHandle)new IntPtr(*(int*)((nint)b + 0x14));

@@ -124,7 +124,7 @@ internal unsafe partial class Module1
   /// The proxy is created lazily on first use and stored in the handle, so later calls return the
   /// same proxy instance for this map.
   /// </summary>
-  internal static DataValuesPage.delegate_proxy_type DelegateMapGetProxy(msclr.delegate_map.@internal.fi* b, DataValuesPage* pNativeTarget) {
+  internal static DataValuesPage.delegate_proxy_type DelegateMapGetProxy(msclr.delegate_map.@internal.DataValuesPageDelegateMap* b, DataValuesPage* pNativeTarget) {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) ((byte*) b + 4));
     if (gcHandle.Target == null) {
       DataValuesPage.delegate_proxy_type delegateProxyType = new DataValuesPage.delegate_proxy_type(pNativeTarget);
@@ -144,7 +144,7 @@ internal unsafe partial class Module1
     *(int*) b = 0;
   }
 
-  internal static HWND__* WinFormsControlGetHandle(Microsoft.VisualC.MFC.fh* b)
+  internal static HWND__* WinFormsControlGetHandle(Microsoft.VisualC.MFC.WinFormsControlDataGridView* b)
   {
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
@@ -212,7 +212,7 @@ internal unsafe partial class Module1
     evx(item, nCmdShow);
   }
 
-  internal static EditLog** EditLogListGetNext(bm* b, __POSITION** rPosition)
+  internal static EditLog** EditLogListGetNext(TypedPtrListEditLog* b, __POSITION** rPosition)
   {
     // A null position means the list end was already reached, which raises an invalid-argument
     // exception; otherwise the position moves to the next node before the data slot is returned.
@@ -223,12 +223,12 @@ internal unsafe partial class Module1
     return (EditLog**) ((byte*) pnode + 8);
   }
 
-  internal static int SaveLogArrayGetSize(be* b)
+  internal static int SaveLogArrayGetSize(ArraySaveLog* b)
   {
     return *(int*) ((byte*) b + 8);
   }
 
-  internal static SaveLog* SaveLogArrayGetAt(be* b, int nIndex) {
+  internal static SaveLog* SaveLogArrayGetAt(ArraySaveLog* b, int nIndex) {
     // Elements are 56 bytes apart from the base pointer at offset 4, e.g. index 2 sits 112 bytes
     // in; indexes outside 0..count-1 throw.
     if (nIndex >= 0 && nIndex < *(int*) ((byte*) b + 8))
@@ -237,7 +237,7 @@ internal unsafe partial class Module1
     return null;
   }
 
-  internal static RevisionLogControl RevisionLogViewGetControl(Microsoft.VisualC.MFC.fo* b) {
+  internal static RevisionLogControl RevisionLogViewGetControl(Microsoft.VisualC.MFC.WinFormsControlRevisionLogControl* b) {
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
     if (site != null)
@@ -245,12 +245,12 @@ internal unsafe partial class Module1
     return (RevisionLogControl) control;
   }
 
-  internal static void RevisionLogViewUpdate(Microsoft.VisualC.MFC.fo* b)
+  internal static void RevisionLogViewUpdate(Microsoft.VisualC.MFC.WinFormsControlRevisionLogControl* b)
   {
     exq((CWnd*) b);
   }
 
-  internal static HWND__* RevisionLogViewGetHandle(Microsoft.VisualC.MFC.fo* b)
+  internal static HWND__* RevisionLogViewGetHandle(Microsoft.VisualC.MFC.WinFormsControlRevisionLogControl* b)
   {
     CWinFormsControlSite* site = (CWinFormsControlSite*) *(int*) ((byte*) b + 80);
     Control control = null;
@@ -259,9 +259,9 @@ internal unsafe partial class Module1
     return (HWND__*) control.Handle.ToPointer();
   }
 
-  internal static ATL.az* StringArrayGetAt(CStringArray* b, int nIndex) {
+  internal static ATL.CStringT* StringArrayGetAt(CStringArray* b, int nIndex) {
     if (nIndex >= 0 && nIndex < *(int*) ((byte*) b + 8))
-      return (ATL.az*) (nIndex * 4 + *(int*) ((byte*) b + 4));
+      return (ATL.CStringT*) (nIndex * 4 + *(int*) ((byte*) b + 4));
     AfxThrowInvalidArgException();
     return null;
   }
@@ -276,14 +276,14 @@ internal unsafe partial class Module1
     return (__POSITION*) *(int*) ((byte*) b + 4);
   }
 
-  internal static ATL.az* DatabaseLogSetupGetFirstText(DatabaseLogSetupData* b)
+  internal static ATL.CStringT* DatabaseLogSetupGetFirstText(DatabaseLogSetupData* b)
   {
-    return (ATL.az*) ((byte*) b + 32);
+    return (ATL.CStringT*) ((byte*) b + 32);
   }
 
-  internal static ATL.az* DatabaseLogSetupGetSecondText(DatabaseLogSetupData* b)
+  internal static ATL.CStringT* DatabaseLogSetupGetSecondText(DatabaseLogSetupData* b)
   {
-    return (ATL.az*) ((byte*) b + 36);
+    return (ATL.CStringT*) ((byte*) b + 36);
   }
 
   internal static int DatabaseLogSetupGetValue(DatabaseLogSetupData* b)
@@ -332,13 +332,13 @@ internal unsafe partial class Module1
       *(bool*) ((byte*) b + 4) = bEnable;
   }
 
-  internal static void LabelImageLog(LabelImageToDataServices* b, ATL.az* sTempFile, ATL.az* sImageFormatType, int nLabel, bool labelBack)
+  internal static void LabelImageLog(LabelImageToDataServices* b, ATL.CStringT* sTempFile, ATL.CStringT* sImageFormatType, int nLabel, bool labelBack)
   {
       try
       {
-          IntPtr tempFilePtr = new IntPtr((void*) epk((ATL.dk*) sTempFile));
+          IntPtr tempFilePtr = new IntPtr((void*) SimpleStringGetString((ATL.CSimpleStringT*) sTempFile));
           byte[] buffer = File.ReadAllBytes(Marshal.PtrToStringUni(tempFilePtr));
-          IntPtr formatPtr = new IntPtr((void*) epk((ATL.dk*) sImageFormatType));
+          IntPtr formatPtr = new IntPtr((void*) SimpleStringGetString((ATL.CSimpleStringT*) sImageFormatType));
           string stringUni = Marshal.PtrToStringUni(formatPtr);
           byte* p = (byte*) b;
           // The data-services log id is rebuilt field by field from 16 bytes at offset 8 in Guid
@@ -373,9 +373,9 @@ internal unsafe partial class Module1
     if (pchFrom == null)
       return -2147024882;
     if (SysStringLen((char*) *(int*) b) > 0U)
-      dbz((void*) pchFrom, (uint) (total * 2), (void*) *(int*) b, (uint) (length * 2));
+      AtlCheckedMemcpy((void*) pchFrom, (uint) (total * 2), (void*) *(int*) b, (uint) (length * 2));
     uint num3 = (uint) (nLen * 2);
-    dbz((void*) (pchFrom + length), num3, (void*) lpsz, num3);
+    AtlCheckedMemcpy((void*) (pchFrom + length), num3, (void*) lpsz, num3);
     // The terminator goes at index total, one past the last copied char, inside the slot the
     // allocation reserves for it.
     pchFrom[total] = '\0';
@@ -406,7 +406,7 @@ internal unsafe partial class Module1
       // The field is set before the null check, so a failed allocation leaves it null when the
       // out-of-memory error is raised.
       if (pSrc1 == null)
-        cwz(-2147024882);
+        AtlThrow(-2147024882);
     }
     return b;
   }
@@ -557,7 +557,7 @@ internal unsafe partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static void CounterHandleFree(fu* b)
+  internal static void CounterHandleFree(GcRootPerformanceCounter* b)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
     gcHandle.Free();
@@ -565,7 +565,7 @@ internal unsafe partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static fu* CounterHandleAssign(fu* b, PerformanceCounter t)
+  internal static GcRootPerformanceCounter* CounterHandleAssign(GcRootPerformanceCounter* b, PerformanceCounter t)
   {
     // The slot must already hold an allocated handle; assigning only swaps its target and
     // allocates nothing.
@@ -574,14 +574,14 @@ internal unsafe partial class Module1
     return b;
   }
 
-  internal static PerformanceCounter CounterHandleGet(fu* b)
+  internal static PerformanceCounter CounterHandleGet(GcRootPerformanceCounter* b)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
     return (PerformanceCounter) gcHandle.Target;
   }
 
   [DebuggerStepThrough]
-  internal static fv* StringHandleInit(fv* b)
+  internal static GcRootString* StringHandleInit(GcRootString* b)
   {
     // The handle starts out empty; StringHandleAssign later sets its Target, and StringHandleFree
     // must run exactly once to release it.
@@ -591,7 +591,7 @@ internal unsafe partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static void StringHandleFree(fv* b)
+  internal static void StringHandleFree(GcRootString* b)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
     gcHandle.Free();
@@ -599,14 +599,14 @@ internal unsafe partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static fv* StringHandleAssign(fv* b, string t)
+  internal static GcRootString* StringHandleAssign(GcRootString* b, string t)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
     gcHandle.Target = (object) t;
     return b;
   }
 
-  internal static string StringHandleGet(fv* b)
+  internal static string StringHandleGet(GcRootString* b)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
     return (string) gcHandle.Target;
@@ -668,9 +668,9 @@ internal unsafe partial class Module1
     return *(int*) ((byte*) b + 60);
   }
 
-  internal static ATL.az* ValidationGetTextB(ValidationData* b)
+  internal static ATL.CStringT* ValidationGetTextB(ValidationData* b)
   {
-    return (ATL.az*) ((byte*) b + 40);
+    return (ATL.CStringT*) ((byte*) b + 40);
   }
 
   internal static int ValidationGetValueC(ValidationData* b)
@@ -715,12 +715,12 @@ internal unsafe partial class Module1
 
   internal static void ReleaseFirstList(fx* b)
   {
-    etn((CPtrList*) b);
+    PtrListRemoveAll((CPtrList*) b);
   }
 
   internal static void ReleaseSecondList(fy* b)
   {
-    etn((CPtrList*) b);
+    PtrListRemoveAll((CPtrList*) b);
   }
 
   internal static void PromptPageExchangeData(PromptPage* b, CDataExchange* pDX)

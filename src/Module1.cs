@@ -113,20 +113,20 @@ internal partial class Module1
 		// Bit 0 of the archive mode at offset 28 set means loading; clear means storing.
 		if ((*(int*)((byte*)ar + 28) & 1) == 0)
 		{
-			ATL.az* ptr = (ATL.az*)((byte*)b + 1060);
+			ATL.CStringT* ptr = (ATL.CStringT*)((byte*)b + 1060);
 			CArchive* ptr2 = (CArchive*)((byte*)ar + 4);
 			// Each string is written as a length prefix followed by its UTF-16 characters, so byte
 			// count is length shifted left by one (e.g. 5 chars write 10 bytes).
-			Module1.AfxWriteStringLength(ptr2, (uint)Module1.epx((ATL.dk*)ptr), 1);
-			Module1.epq(ptr2, (void*)Module1.epk((ATL.dk*)ptr), (uint)(Module1.epx((ATL.dk*)ptr) << 1));
-			ATL.az* ptr3 = (ATL.az*)((byte*)b + 1064);
+			Module1.AfxWriteStringLength(ptr2, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr), 1);
+			Module1.epq(ptr2, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr) << 1));
+			ATL.CStringT* ptr3 = (ATL.CStringT*)((byte*)b + 1064);
 			CArchive* ptr4 = (CArchive*)((byte*)ar + 4);
-			Module1.AfxWriteStringLength(ptr4, (uint)Module1.epx((ATL.dk*)ptr3), 1);
-			Module1.epq(ptr4, (void*)Module1.epk((ATL.dk*)ptr3), (uint)(Module1.epx((ATL.dk*)ptr3) << 1));
-			ATL.az* ptr5 = (ATL.az*)((byte*)b + 1068);
+			Module1.AfxWriteStringLength(ptr4, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3), 1);
+			Module1.epq(ptr4, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr3), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3) << 1));
+			ATL.CStringT* ptr5 = (ATL.CStringT*)((byte*)b + 1068);
 			CArchive* ptr6 = (CArchive*)((byte*)ar + 4);
-			Module1.AfxWriteStringLength(ptr6, (uint)Module1.epx((ATL.dk*)ptr5), 1);
-			Module1.epq(ptr6, (void*)Module1.epk((ATL.dk*)ptr5), (uint)(Module1.epx((ATL.dk*)ptr5) << 1));
+			Module1.AfxWriteStringLength(ptr6, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5), 1);
+			Module1.epq(ptr6, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr5), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5) << 1));
 			// Load and store must keep the same order: three strings at 1060, 1064, 1068, then the
 			// int at 1076.
 			Module1.cwr((CArchive*)((byte*)ar + 4), *(int*)((byte*)b + 1076));
@@ -134,9 +134,9 @@ internal partial class Module1
 		else
 		{
 			SArchive* ptr7 = (SArchive*)((byte*)ar + 4);
-			Module1.cwq((CArchive*)ptr7, (ATL.az*)((byte*)b + 1060));
-			Module1.cwq((CArchive*)ptr7, (ATL.az*)((byte*)b + 1064));
-			Module1.cwq((CArchive*)ptr7, (ATL.az*)((byte*)b + 1068));
+			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1060));
+			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1064));
+			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1068));
 			Module1.cwj((CArchive*)ptr7, (int*)((byte*)b + 1076));
 		}
 		// Archives at version 87803 or later carry an extra trailing block, read or written by
@@ -196,7 +196,7 @@ internal partial class Module1
 
 	internal unsafe static int GetCheckboxOptionCount(CheckboxControlData* b) => 0;
 
-	internal unsafe static CheckBox GetCheckBoxControl(bg* b)
+	internal unsafe static CheckBox GetCheckBoxControl(WinFormsControlCheckBox* b)
 	{
 		CWinFormsControlSite* ptr = (CWinFormsControlSite*)(*(int*)((byte*)b + 80));
 		Control control = null;
@@ -210,27 +210,27 @@ internal partial class Module1
 
 	internal unsafe static void RemoveAllObjects(bh* b)
 	{
-		Module1.eoh((CObList*)b);
+		Module1.ObListRemoveAll((CObList*)b);
 	}
 
 	internal unsafe static void RemoveAllObjects(bi* b)
 	{
-		Module1.eoh((CObList*)b);
+		Module1.ObListRemoveAll((CObList*)b);
 	}
 
 	internal unsafe static void RemoveAllObjects(bj* b)
 	{
-		Module1.eoh((CObList*)b);
+		Module1.ObListRemoveAll((CObList*)b);
 	}
 
 	internal unsafe static void RemoveAllObjects(bk* b)
 	{
-		Module1.eoh((CObList*)b);
+		Module1.ObListRemoveAll((CObList*)b);
 	}
 
-	internal unsafe static bool StringsNotEqual(ATL.az* str1, ATL.az* str2) => Module1.eoo(str1, Module1.epk((ATL.dk*)str2)) != 0;
+	internal unsafe static bool StringsNotEqual(ATL.CStringT* str1, ATL.CStringT* str2) => Module1.StringCompare(str1, Module1.SimpleStringGetString((ATL.CSimpleStringT*)str2)) != 0;
 
-	internal unsafe static void AllocateBuffer(ATL.di* b, uint nBytes)
+	internal unsafe static void AllocateBuffer(ATL.TempBufferChar* b, uint nBytes)
 	{
 		sbyte* ptr = (sbyte*)Module1.malloc(nBytes);
 		if (ptr == null)
@@ -241,12 +241,12 @@ internal partial class Module1
 		*(int*)b = (int)ptr;
 	}
 
-	internal unsafe static void FreeBuffer(ATL.di* b)
+	internal unsafe static void FreeBuffer(ATL.TempBufferChar* b)
 	{
 		Module1.free((void*)(*(int*)b));
 	}
 
-	internal unsafe static void FreeHeapBuffer(ATL.di* b)
+	internal unsafe static void FreeHeapBuffer(ATL.TempBufferChar* b)
 	{
 		// The buffer is heap-allocated only when it does not point at the inline storage just
 		// after the pointer; inline storage must not be freed.
@@ -256,7 +256,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void AllocateWideBuffer(ATL.dj* b, uint nBytes)
+	internal unsafe static void AllocateWideBuffer(ATL.TempBufferWideChar* b, uint nBytes)
 	{
 		char* ptr = (char*)Module1.malloc(nBytes);
 		if (ptr == null)
@@ -266,12 +266,12 @@ internal partial class Module1
 		*(int*)b = (int)ptr;
 	}
 
-	internal unsafe static void FreeWideBuffer(ATL.dj* b)
+	internal unsafe static void FreeWideBuffer(ATL.TempBufferWideChar* b)
 	{
 		Module1.free((void*)(*(int*)b));
 	}
 
-	internal unsafe static void FreeWideHeapBuffer(ATL.dj* b)
+	internal unsafe static void FreeWideHeapBuffer(ATL.TempBufferWideChar* b)
 	{
 		if (*(int*)b != (int)((byte*)b + 4))
 		{
@@ -284,7 +284,7 @@ internal partial class Module1
 	[SpecialName]
 	internal unsafe static SStringW* AssignString(SStringW* b, SStringW* stringSrc)
 	{
-		Module1.eot((ATL.az*)b, (ATL.az*)stringSrc);
+		Module1.StringConstruct((ATL.CStringT*)b, (ATL.CStringT*)stringSrc);
 		return b;
 	}
 
@@ -357,22 +357,22 @@ internal partial class Module1
 
 	internal unsafe static void RemoveAllPointers(ek* b)
 	{
-		Module1.etn((CPtrList*)b);
+		Module1.PtrListRemoveAll((CPtrList*)b);
 	}
 
 	internal unsafe static void RemoveAllPointers(el* b)
 	{
-		Module1.etn((CPtrList*)b);
+		Module1.PtrListRemoveAll((CPtrList*)b);
 	}
 
 	internal unsafe static void RemoveAllPointers(em* b)
 	{
-		Module1.etn((CPtrList*)b);
+		Module1.PtrListRemoveAll((CPtrList*)b);
 	}
 
 	internal unsafe static void RemoveAllPointers(en* b)
 	{
-		Module1.etn((CPtrList*)b);
+		Module1.PtrListRemoveAll((CPtrList*)b);
 	}
 
 	/// <summary>
@@ -382,7 +382,7 @@ internal partial class Module1
 
 	internal unsafe static void RegisterExitHandler()
 	{
-		Module1._atexit_m((delegate*<void>)(&Module1.czm));
+		Module1._atexit_m((delegate*<void>)(&Module1.ExitHandler));
 	}
 
 	internal unsafe static void CompleteDataServicesLogging()
@@ -430,18 +430,18 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void* GetJobCompletedEventHandle() => JobEventsMonitor.CompletedEvent.SafeWaitHandle.DangerousGetHandle().ToPointer();
 
-	internal unsafe static void GetLastJobStatus(ATL.az* sJobStatus, ATL.az* sJobDescription)
+	internal unsafe static void GetLastJobStatus(ATL.CStringT* sJobStatus, ATL.CStringT* sJobDescription)
 	{
 		IntPtr hglobalUni = Marshal.StringToHGlobalUni(JobEventsMonitor.LastStatus);
-		Module1.epj(sJobStatus, (char*)hglobalUni.ToPointer());
-		// Each HGLOBAL copy is freed right after epj consumes it, so the target strings must hold
+		Module1.StringAssign(sJobStatus, (char*)hglobalUni.ToPointer());
+		// Each HGLOBAL copy is freed right after StringAssign consumes it, so the target strings must hold
 		// their own copies.
 		if (hglobalUni != IntPtr.Zero)
 		{
 			Marshal.FreeHGlobal(hglobalUni);
 		}
 		IntPtr hglobalUni2 = Marshal.StringToHGlobalUni(JobEventsMonitor.LastStatusDescription);
-		Module1.epj(sJobDescription, (char*)hglobalUni2.ToPointer());
+		Module1.StringAssign(sJobDescription, (char*)hglobalUni2.ToPointer());
 		if (hglobalUni2 != IntPtr.Zero)
 		{
 			Marshal.FreeHGlobal(hglobalUni2);
@@ -504,7 +504,7 @@ internal partial class Module1
 		PrintingFeaturesDatabase.Reload();
 	}
 
-	internal unsafe static bool ShowScaleSetupDialog(HWND__* parent, ATL.az* selectedScaleName)
+	internal unsafe static bool ShowScaleSetupDialog(HWND__* parent, ATL.CStringT* selectedScaleName)
 	{
 		return ScaleSupport.ShowScaleSetupDialog(parent, selectedScaleName);
 	}
@@ -519,17 +519,17 @@ internal partial class Module1
 		ScaleSupport.SetScaleModelsDepotFileLocation(scaleModelsDepotFileLocation);
 	}
 
-	internal unsafe static void GetDefaultControlXmlData(ATL.az* sXmlData)
+	internal unsafe static void GetDefaultControlXmlData(ATL.CStringT* sXmlData)
 	{
 		ScaleSupport.GetDefaultControlXmlData(sXmlData);
 	}
 
-	internal unsafe static void SetDefaultScaleName(ATL.az* sXmlData)
+	internal unsafe static void SetDefaultScaleName(ATL.CStringT* sXmlData)
 	{
 		ScaleSupport.SetDefaultScaleName(sXmlData);
 	}
 
-	internal unsafe static void DeleteXmlString(std.es* b)
+	internal unsafe static void DeleteXmlString(std.AutoPtrXmlString* b)
 	{
 		SXmlString* ptr = (SXmlString*)(*(int*)b);
 		// A null pointer is skipped; otherwise the string is destroyed before its memory is
@@ -601,13 +601,13 @@ internal partial class Module1
 
 	internal unsafe static SStringW* InitializeString(SStringW* b)
 	{
-		Module1.eot((ATL.az*)b);
+		Module1.StringConstruct((ATL.CStringT*)b);
 		return b;
 	}
 
 	internal unsafe static void DestroyString(SStringW* b)
 	{
-		Module1.epv((ATL.az*)b);
+		Module1.StringDestruct((ATL.CStringT*)b);
 	}
 
 	internal unsafe static void FreeControlHandle(CControlCreationInfoEx* b)
@@ -625,7 +625,7 @@ internal partial class Module1
 		Module1.exi((CButton*)b);
 	}
 
-	internal unsafe static void DestroyDataGridControl(fh* b)
+	internal unsafe static void DestroyDataGridControl(WinFormsControlDataGridView* b)
 	{
 		Module1.exq((CWnd*)b);
 	}
@@ -634,7 +634,7 @@ internal partial class Module1
 	{
 		Module1.ewp((SComboBox*)((byte*)b + 192), pDX);
 		Module1.ewo((SCheckBox*)((byte*)b + 348), pDX);
-		fh* ptr = (fh*)((byte*)b + 448);
+		WinFormsControlDataGridView* ptr = (WinFormsControlDataGridView*)((byte*)b + 448);
 		// The grid window at offset 448 is created on first exchange (hwnd at +32 is zero and no
 		// existing window is attached) as item 603; failure to create it throws.
 		if (*(int*)((byte*)ptr + 32) == 0 && Module1.eup((CWnd*)ptr) == null && Module1.ded(ptr, 0U, 603, *(int*)((byte*)pDX + 4)) == 0)

@@ -50,7 +50,7 @@ internal static unsafe class ScaleSupport
 
     /// <summary>Lists the depot's scales over the parent window; OK on a scale gives true and its
     /// name. The current name is selected at first.</summary>
-    public static bool ShowScaleSetupDialog(HWND__* parent, ATL.az* selectedScaleName)
+    public static bool ShowScaleSetupDialog(HWND__* parent, ATL.CStringT* selectedScaleName)
     {
         using (Form form = new Form())
         {
@@ -59,7 +59,7 @@ internal static unsafe class ScaleSupport
             {
                 list.Items.Add(definition.Name);
             }
-            list.SelectedItem = new string(Module1.epk((ATL.dk*)selectedScaleName));
+            list.SelectedItem = new string(Module1.SimpleStringGetString((ATL.CSimpleStringT*)selectedScaleName));
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
             form.Controls.AddRange(new Control[] { list, ok, cancel });
@@ -71,7 +71,7 @@ internal static unsafe class ScaleSupport
             {
                 return false;
             }
-            Module1.epj(selectedScaleName, (string)list.SelectedItem);
+            Module1.StringAssign(selectedScaleName, (string)list.SelectedItem);
             return true;
         }
     }
@@ -86,25 +86,25 @@ internal static unsafe class ScaleSupport
         s_scaleModelsDepotFile = new string(location);
     }
 
-    public static void GetDefaultControlXmlData(ATL.az* xmlData)
+    public static void GetDefaultControlXmlData(ATL.CStringT* xmlData)
     {
-        Module1.epj(xmlData, ToXml(new ScaleSettings()));
+        Module1.StringAssign(xmlData, ToXml(new ScaleSettings()));
     }
 
     /// <summary>Names the depot's default scale in the settings XML; empty XML is taken as the
     /// default settings.</summary>
-    public static void SetDefaultScaleName(ATL.az* xmlData)
+    public static void SetDefaultScaleName(ATL.CStringT* xmlData)
     {
         ScaleSettings settings = new ScaleSettings();
-        if (!Module1.eua((ATL.dk*)xmlData))
+        if (!Module1.SimpleStringIsEmpty((ATL.CSimpleStringT*)xmlData))
         {
-            using (StringReader reader = new StringReader(new string(Module1.epk((ATL.dk*)xmlData))))
+            using (StringReader reader = new StringReader(new string(Module1.SimpleStringGetString((ATL.CSimpleStringT*)xmlData))))
             {
                 settings = (ScaleSettings)new XmlSerializer(typeof(ScaleSettings)).Deserialize(reader);
             }
         }
         settings.ScaleName = ReadScalesDepot().DefaultScaleName;
-        Module1.epj(xmlData, ToXml(settings));
+        Module1.StringAssign(xmlData, ToXml(settings));
     }
 
     private static string ToXml(ScaleSettings settings)

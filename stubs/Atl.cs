@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CString::GetString: the characters, or an empty string.</summary>
-    internal static char* epk(ATL.dk* s)
+    internal static char* SimpleStringGetString(ATL.CSimpleStringT* s)
     {
         char* p = (char*)*(int*)s;
         if (p != null)
@@ -41,69 +41,69 @@ internal unsafe partial class Module1
         return s_emptyString;
     }
 
-    internal static int epx(ATL.dk* s) => lstrlenW((char*)*(int*)s);
+    internal static int SimpleStringGetLength(ATL.CSimpleStringT* s) => lstrlenW((char*)*(int*)s);
 
-    internal static void epj(ATL.az* s, char* text)
+    internal static void StringAssign(ATL.CStringT* s, char* text)
     {
         char* old = (char*)*(int*)s;
         *(int*)s = (int)NewStringBlock(text, lstrlenW(text));
         free(old);
     }
 
-    internal static void epj(ATL.az* s, string text)
+    internal static void StringAssign(ATL.CStringT* s, string text)
     {
         fixed (char* p = text)
         {
-            epj(s, p);
+            StringAssign(s, p);
         }
     }
 
-    internal static void epj(ATL.az* s, ATL.az* text)
+    internal static void StringAssign(ATL.CStringT* s, ATL.CStringT* text)
     {
-        epj(s, epk((ATL.dk*)text));
+        StringAssign(s, SimpleStringGetString((ATL.CSimpleStringT*)text));
     }
 
-    internal static ATL.az* eot(ATL.az* s)
+    internal static ATL.CStringT* StringConstruct(ATL.CStringT* s)
     {
         *(int*)s = 0;
         return s;
     }
 
-    internal static ATL.az* eot(ATL.az* s, ATL.az* source)
+    internal static ATL.CStringT* StringConstruct(ATL.CStringT* s, ATL.CStringT* source)
     {
         *(int*)s = 0;
-        epj(s, source);
+        StringAssign(s, source);
         return s;
     }
 
-    internal static void epv(ATL.az* s)
+    internal static void StringDestruct(ATL.CStringT* s)
     {
         free((void*)*(int*)s);
         *(int*)s = 0;
     }
 
-    internal static void epw(ATL.dk* s)
+    internal static void SimpleStringEmpty(ATL.CSimpleStringT* s)
     {
-        epv((ATL.az*)s);
+        StringDestruct((ATL.CStringT*)s);
     }
 
-    internal static bool eua(ATL.dk* s) => epx(s) == 0;
+    internal static bool SimpleStringIsEmpty(ATL.CSimpleStringT* s) => SimpleStringGetLength(s) == 0;
 
     /// <summary>CString::Compare: ordinal, negative, zero or positive.</summary>
-    internal static int eoo(ATL.az* s, char* text) => string.CompareOrdinal(new string(epk((ATL.dk*)s)), new string(text));
+    internal static int StringCompare(ATL.CStringT* s, char* text) => string.CompareOrdinal(new string(SimpleStringGetString((ATL.CSimpleStringT*)s)), new string(text));
 
     /// <summary>The string table is not in the source: a string reads "#id".</summary>
-    internal static ATL.az* GetString(uint id)
+    internal static ATL.CStringT* GetString(uint id)
     {
-        ATL.az* s = (ATL.az*)malloc(4);
-        epj(s, "#" + id);
+        ATL.CStringT* s = (ATL.CStringT*)malloc(4);
+        StringAssign(s, "#" + id);
         return s;
     }
 
     /// <summary>CString::LoadString.</summary>
-    internal static int fjl(ATL.az* s, uint id)
+    internal static int StringLoadString(ATL.CStringT* s, uint id)
     {
-        epj(s, "#" + id);
+        StringAssign(s, "#" + id);
         return 1;
     }
 
@@ -148,7 +148,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CStringArray::SetAtGrow: +4 the CString slots, +8 the count, +12 the capacity.</summary>
-    internal static void fic(CStringArray* b, int index, ATL.az* newElement)
+    internal static void StringArraySetAtGrow(CStringArray* b, int index, ATL.CStringT* newElement)
     {
         byte* a = (byte*)b;
         if (index >= *(int*)(a + 12))
@@ -164,8 +164,8 @@ internal unsafe partial class Module1
             *(int*)(a + 4) = (int)grown;
             *(int*)(a + 12) = capacity;
         }
-        ATL.az* slot = (ATL.az*)(*(int*)(a + 4) + index * 4);
-        epj(slot, newElement);
+        ATL.CStringT* slot = (ATL.CStringT*)(*(int*)(a + 4) + index * 4);
+        StringAssign(slot, newElement);
         if (index >= *(int*)(a + 8))
         {
             *(int*)(a + 8) = index + 1;
@@ -173,7 +173,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CStringArray::RemoveAt; a negative count removes everything from index on.</summary>
-    internal static void fil(CStringArray* b, int index, int count)
+    internal static void StringArrayRemoveAt(CStringArray* b, int index, int count)
     {
         byte* a = (byte*)b;
         int size = *(int*)(a + 8);
@@ -184,7 +184,7 @@ internal unsafe partial class Module1
         int* slots = (int*)*(int*)(a + 4);
         for (int i = index; i < index + count; i++)
         {
-            epv((ATL.az*)(slots + i));
+            StringDestruct((ATL.CStringT*)(slots + i));
         }
         for (int i = index + count; i < size; i++)
         {
@@ -195,12 +195,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CObList::RemoveAll: +4 head, +8 tail, +12 count; a node is next, prev, data.</summary>
-    internal static void eoh(CObList* b)
+    internal static void ObListRemoveAll(CObList* b)
     {
-        etn((CPtrList*)b);
+        PtrListRemoveAll((CPtrList*)b);
     }
 
-    internal static void etn(CPtrList* b)
+    internal static void PtrListRemoveAll(CPtrList* b)
     {
         byte* list = (byte*)b;
         byte* node = (byte*)*(int*)(list + 4);

@@ -30,9 +30,9 @@ internal unsafe partial class Module1
     /// <summary>The constructor: empty strings, state 0.</summary>
     internal static CheckboxControlData* cuk(CheckboxControlData* b)
     {
-        eot((ATL.az*)((byte*)b + 1060));
-        eot((ATL.az*)((byte*)b + 1064));
-        eot((ATL.az*)((byte*)b + 1068));
+        StringConstruct((ATL.CStringT*)((byte*)b + 1060));
+        StringConstruct((ATL.CStringT*)((byte*)b + 1064));
+        StringConstruct((ATL.CStringT*)((byte*)b + 1068));
         *(int*)((byte*)b + 1076) = 0;
         return b;
     }
@@ -119,7 +119,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Reads a CString in MFC's format (UTF-16, or one byte a character).</summary>
-    internal static void cwq(CArchive* ar, ATL.az* str)
+    internal static void cwq(CArchive* ar, ATL.CStringT* str)
     {
         BinaryReader r = Reader(ar);
         int charSize = 1;
@@ -147,7 +147,7 @@ internal unsafe partial class Module1
         {
             throw new EndOfStreamException();
         }
-        epj(str, charSize == 2 ? Encoding.Unicode.GetString(bytes) : Encoding.GetEncoding(28591).GetString(bytes));
+        StringAssign(str, charSize == 2 ? Encoding.Unicode.GetString(bytes) : Encoding.GetEncoding(28591).GetString(bytes));
     }
 
     internal static void cwr(CArchive* ar, int i)
@@ -163,13 +163,13 @@ internal unsafe partial class Module1
     /// <summary>The base's display properties: no display text of its own.</summary>
     internal static void eoq(ObjectData* b, ObjectDisplayProperties* displayProperties)
     {
-        epv((ATL.az*)displayProperties);
+        StringDestruct((ATL.CStringT*)displayProperties);
     }
 
     /// <summary>The display text from the string table.</summary>
     internal static void eop(ObjectDisplayProperties* b, uint resourceId)
     {
-        fjl((ATL.az*)b, resourceId);
+        StringLoadString((ATL.CStringT*)b, resourceId);
     }
 
     /// <summary>Creates the object's control at its rectangle in the parent.</summary>
@@ -218,7 +218,7 @@ internal unsafe partial class Module1
     internal static void cxy(CheckboxControlData* b, SDotNetCheckBox* pControl)
     {
         CheckBox box = CheckBoxOf(pControl);
-        box.Text = new string(epk((ATL.dk*)((byte*)b + 1060)));
+        box.Text = new string(SimpleStringGetString((ATL.CSimpleStringT*)((byte*)b + 1060)));
         box.CheckState = (CheckState)(*(int*)((byte*)b + 1076));
     }
 

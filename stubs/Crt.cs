@@ -125,13 +125,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>ATL's checked memcpy: the same call as CopyMemoryChecked.</summary>
-    internal static void dbz(void* dest, uint destMax, void* src, uint count)
+    internal static void AtlCheckedMemcpy(void* dest, uint destMax, void* src, uint count)
     {
         CopyMemoryChecked(dest, destMax, src, count);
     }
 
     /// <summary>AtlThrow: the same as ThrowHResult.</summary>
-    internal static void cwz(int hr)
+    internal static void AtlThrow(int hr)
     {
         ThrowHResult(hr);
     }
@@ -368,7 +368,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The module's static destructor; the module keeps no native globals to destroy.</summary>
-    internal static void czm()
+    internal static void ExitHandler()
     {
     }
 }

@@ -65,7 +65,7 @@ internal unsafe partial class Module1
     internal static _GUID* ese(XMLReturnPrintDataSingleton* b) => (_GUID*)((byte*)b + 8);
 
     /// <summary>SXmlString's destructor.</summary>
-    internal static void eru(SXmlString* b) => epv((ATL.az*)b);
+    internal static void eru(SXmlString* b) => StringDestruct((ATL.CStringT*)b);
 
     /// <summary>SObject::operator=: the data, not the vtable.</summary>
     internal static void AssignObject(SObject* b, SObject* source)

@@ -53,7 +53,7 @@ internal unsafe partial class Module1
 
     /// <summary>CWinFormsControl::CreateManagedControl: the grid in place of the placeholder, with
     /// its two columns, its editable colours in Tag, and the page's CellValueChanged sink.</summary>
-    internal static int ded(Microsoft.VisualC.MFC.fh* b, uint dwStyle, int nPlaceHolderID, int pParentWnd)
+    internal static int ded(Microsoft.VisualC.MFC.WinFormsControlDataGridView* b, uint dwStyle, int nPlaceHolderID, int pParentWnd)
     {
         Control[] found = ControlOf((CWnd*)pParentWnd).Controls.Find(nPlaceHolderID.ToString(), true);
         if (found.Length == 0)
@@ -67,7 +67,7 @@ internal unsafe partial class Module1
         holder.Dispose();
         HostControl((CWnd*)b, grid);
         DataValuesPage* page = (DataValuesPage*)((byte*)b - 448);
-        grid.CellValueChanged += DelegateMapGetProxy((msclr.delegate_map.@internal.fi*)((byte*)page + 576), page).CellValueChanged;
+        grid.CellValueChanged += DelegateMapGetProxy((msclr.delegate_map.@internal.DataValuesPageDelegateMap*)((byte*)page + 576), page).CellValueChanged;
         return 1;
     }
 

@@ -51,10 +51,10 @@ internal struct __POSITION { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoGcRootC { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoGcRootD { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct fj { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct fu { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct fv { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct GcRootPerformanceCounter { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct GcRootString { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct fw { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct gj { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct GcRootScaleSettings { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct gk { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct gl { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct gs { }
@@ -67,8 +67,8 @@ internal struct __POSITION { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct bi { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct bj { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct bk { }
-[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct bm { }
-[StructLayout(LayoutKind.Sequential, Size = 20)] internal struct be { }
+[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct TypedPtrListEditLog { }
+[StructLayout(LayoutKind.Sequential, Size = 20)] internal struct ArraySaveLog { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct ek { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct el { }
 [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct em { }
@@ -79,11 +79,11 @@ internal struct __POSITION { }
 namespace ATL
 {
     /// <summary>CStringW: one slot holding a pointer to zero-terminated UTF-16.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct az { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct dk { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CStringT { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CSimpleStringT { }
     /// <summary>CTempBuffer: +0 the buffer pointer, +4 the inline storage.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 260)] internal struct di { }
-    [StructLayout(LayoutKind.Sequential, Size = 260)] internal struct dj { }
+    [StructLayout(LayoutKind.Sequential, Size = 260)] internal struct TempBufferChar { }
+    [StructLayout(LayoutKind.Sequential, Size = 260)] internal struct TempBufferWideChar { }
     /// <summary>CComBSTR: one slot holding a BSTR.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CComBSTR { }
 }
@@ -91,21 +91,21 @@ namespace ATL
 namespace Microsoft.VisualC.MFC
 {
     // CWinFormsControl<T>: a CWnd hosting a WinForms control (its site at +80).
-    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct fh { }
-    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct fo { }
+    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct WinFormsControlDataGridView { }
+    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct WinFormsControlRevisionLogControl { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct gb { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct hi { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct hl { }
-    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct bg { }
+    [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct WinFormsControlCheckBox { }
     [StructLayout(LayoutKind.Sequential, Size = 128)] internal struct WinFormsControlWrapper { }
 }
 
 namespace msclr.delegate_map.@internal
 {
     // delegate_map: +4 a GCHandle holding the delegate proxy.
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct fi { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct gr { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct hm { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct DataValuesPageDelegateMap { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct SymbolDialogDelegateMap { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct DataNavigatorDelegateMap { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct LocationManagerDelegateMap { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CheckBoxDelegateMap { }
 }
@@ -113,5 +113,5 @@ namespace msclr.delegate_map.@internal
 namespace std
 {
     /// <summary>auto_ptr&lt;SXmlString&gt;: one slot holding the pointer.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct es { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct AutoPtrXmlString { }
 }

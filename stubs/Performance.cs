@@ -50,7 +50,7 @@ internal unsafe partial class Module1
             return s_publisher;
         }
         PerformancePublisher* p = (PerformancePublisher*)@new(68u);
-        StringHandleAssign(StringHandleInit((fv*)((byte*)p + 56)), PerformanceCategory);
+        StringHandleAssign(StringHandleInit((GcRootString*)((byte*)p + 56)), PerformanceCategory);
         *(int*)((byte*)p + 60) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new Mutex()));
         string instance = Process.GetCurrentProcess().Id.ToString();
         for (int i = 0; i < 6; i++)

@@ -40,14 +40,14 @@ internal unsafe partial class Module1
         var lines = new string[*(int*)(v + 92)];
         for (int i = 0; i < lines.Length; i++)
         {
-            lines[i] = new string(epk((ATL.dk*)(*(int*)(v + 88) + i * 4)));
+            lines[i] = new string(SimpleStringGetString((ATL.CSimpleStringT*)(*(int*)(v + 88) + i * 4)));
         }
         string path = Path.GetTempFileName();
         File.WriteAllText(path, "{\\rtf1 " + string.Join("\\par ", lines) + "}");
-        epj((ATL.az*)(v + 112), path);
+        StringAssign((ATL.CStringT*)(v + 112), path);
         *(int*)(v + 128) = (int)new FileInfo(path).Length;
         *(int*)(v + 8) = 0;
-        BarTender.Managed.RichTextViewManager.Views.Add(new string(epk((ATL.dk*)b)));
+        BarTender.Managed.RichTextViewManager.Views.Add(new string(SimpleStringGetString((ATL.CSimpleStringT*)b)));
     }
 
     internal static int DeleteFileW(char* lpFileName)

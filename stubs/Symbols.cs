@@ -88,7 +88,7 @@ internal unsafe partial class Module1
         }
         var form = new Seagull.Text.Symbols.SymbolForm();
         root.Target = form;
-        SSymbolDialog.delegate_proxy_type proxy = GetSymbolDialogDelegateProxy((msclr.delegate_map.@internal.gr*)((byte*)b + 16), b);
+        SSymbolDialog.delegate_proxy_type proxy = GetSymbolDialogDelegateProxy((msclr.delegate_map.@internal.SymbolDialogDelegateMap*)((byte*)b + 16), b);
         form.FormClosed += proxy.FormClosed;
         form.VisibleChanged += proxy.VisibleChanged;
     }

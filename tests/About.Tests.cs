@@ -12,8 +12,8 @@ public unsafe class AboutTests
     byte* about = Native.Block(12);
     Module1.SAboutDialogSetTitle((SAboutDialog*)about, Native.Str("Title"));
     Module1.SAboutDialogSetSubTitle((SAboutDialog*)about, Native.Str("Sub"));
-    Assert.Equal("Title", Native.Text((ATL.az*)(about + 4)));
-    Assert.Equal("Sub", Native.Text((ATL.az*)(about + 8)));
+    Assert.Equal("Title", Native.Text(about + 4));
+    Assert.Equal("Sub", Native.Text(about + 8));
 
     Module1.SSplashSetTitle(null, Native.Str("Title"));
     Module1.SSplashSetSubTitle(null, Native.Str("Sub"));

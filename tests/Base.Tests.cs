@@ -10,7 +10,7 @@ public unsafe class NativeMemoryTests
   [Fact]
   public void BstrAppendAndAssign()
   {
-    ATL.CComBSTR* b = (ATL.CComBSTR*)Native.Block(4);
+    var b = (ATL.CComBSTR*)Native.Block(4);
     Module1.BstrAssign(b, Native.Str("ab"));
     Assert.Equal(0, Module1.BstrAppend(b, Native.Str("cde")));
     Assert.Equal("abcde", new string(Module1.BstrGetPointer(b)));
@@ -23,7 +23,7 @@ public unsafe class NativeMemoryTests
   [Fact]
   public void StringArrayGrowsAndChecksItsBounds()
   {
-    CStringArray* a = (CStringArray*)Native.Block(20);
+    var a = (CStringArray*)Native.Block(20);
     Assert.Equal(0, Module1.CStringArrayAdd(a, Native.CString("one")));
     Assert.Equal(1, Module1.CStringArrayAdd(a, Native.CString("two")));
     Assert.Equal("two", Native.Text(Module1.StringArrayGetAt(a, 1)));
@@ -67,7 +67,7 @@ public unsafe class NativeMemoryTests
   [Fact]
   public void HeapBufferIsFreedButInlineStorageIsNot()
   {
-    ATL.di* buffer = (ATL.di*)Native.Block(260);
+    var buffer = (ATL.TempBufferChar*)Native.Block(260);
     Module1.AllocateBuffer(buffer, 64);
     void* heap = (void*)*(int*)buffer;
     Module1.FreeHeapBuffer(buffer);
@@ -80,8 +80,8 @@ public unsafe class NativeMemoryTests
   [Fact]
   public void NativeValueCopiesAndReleasesThroughTheModule()
   {
-    ATL.NativeValue* from = (ATL.NativeValue*)Native.Block(4);
-    ATL.NativeValue* to = (ATL.NativeValue*)Native.Block(4);
+    var from = (ATL.NativeValue*)Native.Block(4);
+    var to = (ATL.NativeValue*)Native.Block(4);
     *(int*)from = (int)Module1.SysAllocString(Native.Str("value"));
     ATL.NativeValue.CopyFrom(to, from);
     Assert.NotEqual(*(int*)from, *(int*)to);
@@ -202,7 +202,7 @@ public unsafe class WindowTests
 
       TextBox hosted = new TextBox();
       form.Controls.Add(hosted);
-      WinFormsControlWrapper* wrapper = (WinFormsControlWrapper*)Native.Block(128);
+      var wrapper = (WinFormsControlWrapper*)Native.Block(128);
       Module1.HostControl((CWnd*)wrapper, hosted);
       Assert.True(Module1.GetControlHandle(wrapper) == (HWND__*)hosted.Handle);
       Module1.ReleaseMfcWindow(wrapper);
@@ -223,7 +223,7 @@ public unsafe class DialogHelperTests
       combo.Items.AddRange(new object[] { "a", "b" });
       form.Controls.Add(bar);
       form.Controls.Add(combo);
-      CProgressCtrl* progress = (CProgressCtrl*)Module1.exr((HWND__*)bar.Handle);
+      var progress = (CProgressCtrl*)Module1.exr((HWND__*)bar.Handle);
       Module1.ProgressSetRange(progress, 5, 250);
       Assert.Equal(5, Module1.ProgressSetPos(progress, 999));
       Assert.Equal(250, Module1.ProgressSetPos(progress, 1));
@@ -231,7 +231,7 @@ public unsafe class DialogHelperTests
       Module1.ComboBoxResetContent((CComboBox*)Module1.exr((HWND__*)combo.Handle));
       Assert.Empty(combo.Items);
     }
-    SMessageWaitBox* box = (SMessageWaitBox*)Native.Block(160);
+    var box = (SMessageWaitBox*)Native.Block(160);
     Assert.Equal(1, Module1.MessageWaitBoxStart(box));
     Assert.Equal(10, *(int*)((byte*)box + 152));
     Form shown = (Form)Module1.ControlOf((CWnd*)box);
@@ -244,7 +244,7 @@ public unsafe class DialogHelperTests
   [Fact]
   public void PromptOptionsAndOrientation()
   {
-    PromptPage* page = (PromptPage*)Native.Block(348);
+    var page = (PromptPage*)Native.Block(348);
     Assert.Equal(0, Module1.PromptPageHasOption(page));
     ((byte*)page)[344] = 1;
     Assert.Equal(1, Module1.PromptPageHasOption(page));

@@ -31,7 +31,7 @@ public unsafe class CheckboxTests
     byte* data = (byte*)Module1.CreateCheckboxObject();
     for (int i = 0; i < strings.Length; i++)
     {
-      Module1.epj((ATL.az*)(data + 1060 + 4 * i), Native.Str(strings[i]));
+      Module1.StringAssign((ATL.CStringT*)(data + 1060 + 4 * i), Native.Str(strings[i]));
     }
     *(int*)(data + 1076) = 1;
     return data;
@@ -52,7 +52,7 @@ public unsafe class CheckboxTests
       byte* loaded = (byte*)Module1.CreateCheckboxObject();
       Module1.SerializeCheckbox((CheckboxControlData*)loaded, Archive(stored, 1, 0));
       Assert.Equal(stored.Length, stored.Position);
-      Assert.Equal(new[] { "Accept", "Y", "N" }, new[] { 1060, 1064, 1068 }.Select(n => Native.Text((ATL.az*)(loaded + n))));
+      Assert.Equal(new[] { "Accept", "Y", "N" }, new[] { 1060, 1064, 1068 }.Select(n => Native.Text(loaded + n)));
       Assert.Equal(1, Module1.GetCheckboxDefaultState((CheckboxControlData*)loaded));
     }
   }
@@ -63,14 +63,14 @@ public unsafe class CheckboxTests
     byte* data = Checkbox("Accept");
     byte* copy = (byte*)Module1.CreateCheckboxCopy((CheckboxControlData*)data);
     Assert.True(copy != data);
-    Assert.Equal("", Native.Text((ATL.az*)(copy + 1060)));
+    Assert.Equal("", Native.Text(copy + 1060));
     Assert.Equal(0, *(int*)(copy + 1076));
     byte* display = Native.Block(64);
     foreach (int mode in new[] { 2, 1 })
     {
       *(int*)(display + 48) = mode;
       Module1.GetCheckboxDisplayProperties((CheckboxControlData*)data, (ObjectDisplayProperties*)display);
-      Assert.Equal(mode == 2 ? "#33211" : "", Native.Text((ATL.az*)display));
+      Assert.Equal(mode == 2 ? "#33211" : "", Native.Text(display));
     }
   }
 
@@ -88,7 +88,7 @@ public unsafe class CheckboxTests
       Assert.True(Module1.CreateCheckBoxControl(parent, (CRect*)rect, null, 5) == null);
 
       SDotNetCheckBox* control = Module1.CreateCheckBoxControl(parent, (CRect*)rect, (CheckboxControlData*)data, 5);
-      CheckBox box = Module1.GetCheckBoxControl((Microsoft.VisualC.MFC.bg*)Module1.GetControlWindow(control));
+      CheckBox box = Module1.GetCheckBoxControl((Microsoft.VisualC.MFC.WinFormsControlCheckBox*)Module1.GetControlWindow(control));
       Assert.Same(form, box.Parent);
       Assert.Equal(new Rectangle(10, 20, 100, 25), box.Bounds);
       Assert.Equal("Accept", box.Text);

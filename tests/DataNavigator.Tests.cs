@@ -14,7 +14,7 @@ public unsafe class DataNavigatorTests
 
   private static BTWinFormsDataNavigator* Navigator(Form main, out DataNavigationStrip strip)
   {
-    BTDataNavigator* holder = (BTDataNavigator*)Native.Block(4);
+    var holder = (BTDataNavigator*)Native.Block(4);
     Module1.CreateDataNavigator(holder);
     BTWinFormsDataNavigator* n = *(BTWinFormsDataNavigator**)holder;
     strip = (DataNavigationStrip)Module1.ControlOf((CWnd*)n);

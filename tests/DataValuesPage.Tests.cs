@@ -9,7 +9,7 @@ public unsafe class DataValuesPageTests
   private static DataValuesPage* NewPage(out DataGridView grid)
   {
     Form form = Native.ShownForm();
-    DataValuesPage* page = (DataValuesPage*)Module1.CreateDotNetPage(382);
+    var page = (DataValuesPage*)Module1.CreateDotNetPage(382);
     form.Controls.Add(Module1.ControlOf((CWnd*)page));
     byte* dx = Native.Block(12);
     *(int*)(dx + 4) = (int)page;
@@ -47,7 +47,7 @@ public unsafe class DataValuesPageTests
     ComboBox combo = Assert.IsType<ComboBox>(At(page, 224));
     CheckBox check = Assert.IsType<CheckBox>(At(page, 380));
     Assert.Equal(2, grid.ColumnCount);
-    SListSourceMirage* mirage = (SListSourceMirage*)*(int*)(p + 532);
+    var mirage = (SListSourceMirage*)*(int*)(p + 532);
     Color[] tag = (Color[])grid.Tag;
 
     combo.SelectedIndex = 1;
@@ -145,7 +145,7 @@ public unsafe class DataValuesPageTests
   public void SetListItemsReplacesTheDataSource()
   {
     DataValuesPage* page = NewPage(out DataGridView grid);
-    SListSourceMirage* mirage = (SListSourceMirage*)*(int*)((byte*)page + 532);
+    var mirage = (SListSourceMirage*)*(int*)((byte*)page + 532);
     byte* items = Native.Block(16);
     byte* ds = Native.Block(16);
     ds[0] = 7;

@@ -15,7 +15,7 @@ public unsafe class JobMonitorTests
 
   private static string[] Status()
   {
-    ATL.az* status = Native.CString(null), description = Native.CString(null);
+    ATL.CStringT* status = Native.CString(null), description = Native.CString(null);
     Module1.GetLastJobStatus(status, description);
     return new[] { Native.Text(status), Native.Text(description) };
   }

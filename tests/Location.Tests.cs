@@ -21,7 +21,7 @@ public unsafe class LocationTests
   [Fact]
   public void HandlersBySettingAndSettingSevenReloads()
   {
-    BTLocationManager* m = (BTLocationManager*)Native.Block(48);
+    var m = (BTLocationManager*)Native.Block(48);
     int[] offsets = new[] { 8, 9, 10, 11, 12 }.Select(id => (int)((byte*)Module1.BTLocationManagerGetHandler(m, id) - (byte*)m)).ToArray();
     Assert.Equal(new[] { 40, 24, 28, 32, 44 }, offsets);
     Assert.True(Module1.BTLocationManagerGetHandler(m, 7) == null && Module1.BTLocationManagerGetHandler(m, 13) == null);

@@ -9,17 +9,17 @@ internal static unsafe class Native
 {
   public static char* Str(string text) => Module1.NewStringBlock(text);
 
-  public static ATL.az* CString(string text)
+  public static ATL.CStringT* CString(string text)
   {
-    ATL.az* s = (ATL.az*)Module1.malloc(4);
+    var s = (ATL.CStringT*)Module1.malloc(4);
     if (text != null)
     {
-      Module1.epj(s, Str(text));
+      Module1.StringAssign(s, Str(text));
     }
     return s;
   }
 
-  public static string Text(ATL.az* s) => new string(Module1.epk((ATL.dk*)s));
+  public static string Text(void* s) => new string(Module1.SimpleStringGetString((ATL.CSimpleStringT*)s));
 
   public static byte* Block(uint size) => (byte*)Module1.@new(size);
 

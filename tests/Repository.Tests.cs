@@ -60,15 +60,15 @@ public unsafe class RepositoryTests
     Assert.Equal(3, *(int*)(list + 8));
     for (int i = 0; i < 3; i++)
     {
-      Assert.Equal("f" + i, Native.Text((ATL.az*)(*(int*)(list + 4) + i * 4)));
+      Assert.Equal("f" + i, Native.Text((void*)(*(int*)(list + 4) + i * 4)));
     }
     *(int*)(d + 56) = *(int*)Native.CString("*.a");
     d[120] = 1;
     Module1.SRepositoryFileDialogSetFilterList((SRepositoryFileDialog*)d, Native.CString(""));
-    Assert.True(Native.Text((ATL.az*)(d + 56)) == "*.a" && d[120] == 1);
+    Assert.True(Native.Text(d + 56) == "*.a" && d[120] == 1);
     Module1.SRepositoryFileDialogSetFilterList((SRepositoryFileDialog*)d, Native.CString("*.b"));
-    Assert.True(Native.Text((ATL.az*)(d + 56)) == "*.b" && d[120] == 0);
+    Assert.True(Native.Text(d + 56) == "*.b" && d[120] == 0);
     Module1.SRepositoryFileDialogSetTitle((SRepositoryFileDialog*)d, 7);
-    Assert.Equal("#7", Native.Text((ATL.az*)(d + 80)));
+    Assert.Equal("#7", Native.Text(d + 80));
   }
 }

@@ -6,7 +6,7 @@ public unsafe class RevisionLogTests
   [Fact]
   public void SaveLogArrayAndEditLogListWalkTheNativeCollections()
   {
-    be* array = (be*)Native.Block(20);
+    var array = (ArraySaveLog*)Native.Block(20);
     byte* elements = Native.Block(3 * 56);
     *(int*)((byte*)array + 4) = (int)elements;
     *(int*)((byte*)array + 8) = 3;

@@ -29,7 +29,7 @@ public unsafe class ScaleTests
   private static byte* NewPage(string scaleName)
   {
     byte* page = (byte*)Module1.CreateDotNetDatasourcedPage(2282);
-    ScaleSettings settings = Module1.GetScaleSettings((gj*)(page + 1584));
+    ScaleSettings settings = Module1.GetScaleSettings((GcRootScaleSettings*)(page + 1584));
     settings.ScaleName = scaleName;
     settings.WeightUnits = WeightUnits.Grams;
     settings.ScaleAppearanceSettings.ShowCaptureButton = true;
@@ -69,7 +69,7 @@ public unsafe class ScaleTests
     Assert.Equal(new[] { true, true, false }, control.ButtonsShown);
     Assert.Equal(0, page[1604]);
     Assert.Equal(1, page[1605]);
-    Module1.FreeGcRoot((gj*)(page + 1584));
+    Module1.FreeGcRoot((GcRootScaleSettings*)(page + 1584));
     Assert.Equal(0, *(int*)(page + 1584));
   }
 
@@ -96,10 +96,10 @@ public unsafe class ScaleTests
     Assert.Equal(1, page[1605]);
   }
 
-  private static ScaleSettings Read(ATL.az* xml) => (ScaleSettings)new XmlSerializer(typeof(ScaleSettings)).Deserialize(new StringReader(Native.Text(xml)));
+  private static ScaleSettings Read(ATL.CStringT* xml) => (ScaleSettings)new XmlSerializer(typeof(ScaleSettings)).Deserialize(new StringReader(Native.Text(xml)));
 
   /// <summary>Runs the setup dialog; a timer picks the scale and presses the button.</summary>
-  private static bool Setup(Form main, ATL.az* name, string pick, bool ok)
+  private static bool Setup(Form main, ATL.CStringT* name, string pick, bool ok)
   {
     Form dialog = null, owner = null;
     Timer timer = new Timer { Interval = 100 };
@@ -126,7 +126,7 @@ public unsafe class ScaleTests
   public void SetupFunctionsReadTheDepotsAndWriteTheSettings()
   {
     UseDepots("Orphan");
-    ATL.az* xml = Native.CString(null);
+    ATL.CStringT* xml = Native.CString(null);
     Module1.GetDefaultControlXmlData(xml);
     Assert.Null(Read(xml).ScaleName);
     Module1.SetDefaultScaleName(xml);
@@ -136,7 +136,7 @@ public unsafe class ScaleTests
     Assert.Equal("Bench", Read(xml).ScaleName);
 
     Form main = Native.ShownForm();
-    ATL.az* name = Native.CString("Orphan");
+    ATL.CStringT* name = Native.CString("Orphan");
     Assert.False(Setup(main, name, "Bench", false));
     Assert.Equal("Orphan", Native.Text(name));
     Assert.True(Setup(main, name, "Bench", true));

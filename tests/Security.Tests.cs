@@ -23,7 +23,7 @@ public unsafe class SecurityTests
     Settings("EncryptLabelFormats='true'><EncryptionKey Algorithm='2' Key='010203'/><EncryptionKey Algorithm='1' Key='09'/>");
     try
     {
-      SSecurityCenterSupport* s = (SSecurityCenterSupport*)Native.Block(12);
+      var s = (SSecurityCenterSupport*)Native.Block(12);
       SSecurityCenterSupport.EncryptionAlgorithm algorithm;
       byte* bytes = null;
       Assert.True(Module1.SecurityCenterHasFormatEncryptionKeys());

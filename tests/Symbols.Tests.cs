@@ -12,7 +12,7 @@ public unsafe class SymbolsTests
     Form main = Native.ShownForm();
     var box = new CheckBox { Appearance = Appearance.Button };
     main.Controls.Add(box);
-    BTSymbolButton* b = (BTSymbolButton*)Native.Block(320);
+    var b = (BTSymbolButton*)Native.Block(320);
     Module1.AttachControl((CWnd*)b, box);
     Module1.BTSymbolButtonOnKey(b, 65, 1, 0);
     Assert.Equal(0, *(int*)((byte*)b + 292));
