@@ -73,38 +73,38 @@ internal partial class Module1
             // clear-tare buttons all hidden. Disconnecting restores them from the appearance
             // settings.
             GetScalePageScaleControl(b).SetViewMode((ViewMode)1, false, false, false);
-            dtm(b, false);
+            ScalePageEnableSettingControls(b, false);
             CWnd* statusText = (CWnd*)((nint)b + 1012);
             // The status text is hidden while it is being updated and shown again afterwards,
             // whether or not the connection succeeds.
-            ewj(statusText, 0);
-            // The connected flag is set only after StartConnection succeeds. On failure, dtm is
+            WndEnableWindow(statusText, 0);
+            // The connected flag is set only after StartConnection succeeds. On failure, ScalePageEnableSettingControls is
             // called with true, the same call disconnecting makes, and the flag stays clear.
             if (GetScalePageScaleControl(b).StartConnection(scale, definition))
             {
-                fba(statusText, SimpleStringGetString((ATL.CSimpleStringT*)GetString(170u)));
+                WndSetWindowText(statusText, SimpleStringGetString((ATL.CSimpleStringT*)GetString(170u)));
                 *(sbyte*)((nint)b + 1604) = 1;
             }
             else
             {
-                dtm(b, true);
+                ScalePageEnableSettingControls(b, true);
             }
             // Re-enabling and redrawing run on both branches, so the status text never stays
             // hidden after a connect attempt.
-            ewj(statusText, 1);
-            eyb(statusText);
+            WndEnableWindow(statusText, 1);
+            WndUpdateWindow(statusText);
         }
     }
 
     /// <summary>
-    /// This mirrors the connect path in reverse: stop the connection, call dtm with true, show the
+    /// This mirrors the connect path in reverse: stop the connection, call ScalePageEnableSettingControls with true, show the
     /// disconnected string, restore the button layout, then clear the connected flag.
     /// </summary>
     internal static unsafe void ScalePageDisconnectScale(ScalePage* b)
     {
         GetScalePageScaleControl(b).StopConnection();
-        dtm(b, true);
-        fba((CWnd*)((nint)b + 1012), SimpleStringGetString((ATL.CSimpleStringT*)GetString(171u)));
+        ScalePageEnableSettingControls(b, true);
+        WndSetWindowText((CWnd*)((nint)b + 1012), SimpleStringGetString((ATL.CSimpleStringT*)GetString(171u)));
         ScaleSettings settings = (ScaleSettings)GetGcRootTarget((void*)((nint)b + 1584));
         GetScalePageScaleControl(b).SetViewMode((ViewMode)2, settings.ScaleAppearanceSettings.ShowCaptureButton, settings.ScaleAppearanceSettings.ShowTareButton, settings.ScaleAppearanceSettings.ShowClearTareWeightButton);
         *(sbyte*)((nint)b + 1604) = 0;
@@ -386,7 +386,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyControlWindow(Microsoft.VisualC.MFC.hi* b)
     {
-        exq((CWnd*)b);
+        WndDestroyWindow((CWnd*)b);
     }
 
     /// <summary>
@@ -562,7 +562,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyControlWindow(Microsoft.VisualC.MFC.hl* b)
     {
-        exq((CWnd*)b);
+        WndDestroyWindow((CWnd*)b);
     }
 
     /// <summary>

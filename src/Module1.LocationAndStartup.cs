@@ -277,7 +277,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseMfcWindow(Microsoft.VisualC.MFC.WinFormsControlWrapper* b)
     {
-        exq((CWnd*)b);
+        WndDestroyWindow((CWnd*)b);
     }
 
     /// <summary>

@@ -114,9 +114,9 @@ internal unsafe partial class Module1
 
   internal static void DataValuesPageSetListItems(DataValuesPage* b, ListItemData* pListItems) {
     if (*(int*) ((byte*) b + 532) != 0) {
-      ScriptDs* dataSource = ddw(b, exc((SListSourceMirage*) pListItems));
-      ews((SListSourceMirage*) *(int*) ((byte*) b + 532));
-      ewt((SListSourceMirage*) *(int*) ((byte*) b + 532), dataSource);
+      ScriptDs* dataSource = DataValuesPageCreateScriptDs(b, ListSourceMirageGetScriptDs((SListSourceMirage*) pListItems));
+      ListSourceMirageDeleteScriptDs((SListSourceMirage*) *(int*) ((byte*) b + 532));
+      ListSourceMirageSetScriptDs((SListSourceMirage*) *(int*) ((byte*) b + 532), dataSource);
     }
   }
 
@@ -173,7 +173,7 @@ internal unsafe partial class Module1
     if (page == null)
       return null;
     try {
-      return (DotNetPage*) dct(page);
+      return (DotNetPage*) DataValuesPageConstruct(page);
     } catch {
       DeleteMemory((void*) page);
       throw;
@@ -187,7 +187,7 @@ internal unsafe partial class Module1
     if (page == null)
       return null;
     try {
-      return (DotNetDatasourcedPage*) dsl(page);
+      return (DotNetDatasourcedPage*) ScalePageConstruct(page);
     } catch {
       DeleteMemory((void*) page);
       throw;
@@ -200,7 +200,7 @@ internal unsafe partial class Module1
   }
 
   internal static void LabelFormatRevisionLogDialogShowItem(LabelFormatRevisionLogDialog* b, bool bShow) {
-    CWnd* item = ewk((CWnd*) b, 7365);
+    CWnd* item = WndGetDlgItem((CWnd*) b, 7365);
     if (item == null)
       return;
     int nCmdShow;
@@ -209,7 +209,7 @@ internal unsafe partial class Module1
     } else {
       nCmdShow = 5;
     }
-    evx(item, nCmdShow);
+    WndShowWindow(item, nCmdShow);
   }
 
   internal static EditLog** EditLogListGetNext(TypedPtrListEditLog* b, __POSITION** rPosition)
@@ -247,7 +247,7 @@ internal unsafe partial class Module1
 
   internal static void RevisionLogViewUpdate(Microsoft.VisualC.MFC.WinFormsControlRevisionLogControl* b)
   {
-    exq((CWnd*) b);
+    WndDestroyWindow((CWnd*) b);
   }
 
   internal static HWND__* RevisionLogViewGetHandle(Microsoft.VisualC.MFC.WinFormsControlRevisionLogControl* b)
@@ -304,12 +304,12 @@ internal unsafe partial class Module1
   internal static int MessageWaitBoxStart(SMessageWaitBox* b)
   {
     *(int*) ((byte*) b + 152) = 10;
-    return ezg((SDialog*) b);
+    return DialogCreate((SDialog*) b);
   }
 
   internal static void MessageWaitBoxStop(SMessageWaitBox* b) {
     *(int*) ((byte*) b + 152) = 11;
-    ezf((SDialog*) b);
+    DialogClose((SDialog*) b);
   }
 
   internal static SXmlString* XmlResponseGetXml(XMLResponseMessage* b)
@@ -710,7 +710,7 @@ internal unsafe partial class Module1
 
   internal static AFX_MSGMAP* PromptPageGetMessageMap(PromptPage* b)
   {
-    return djz();
+    return PromptPageGetThisMessageMap();
   }
 
   internal static void ReleaseFirstList(fx* b)

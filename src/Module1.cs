@@ -618,7 +618,7 @@ internal partial class Module1
 		*(int*)((byte*)b + 4) = 0;
 	}
 
-	internal unsafe static AFX_MSGMAP* GetDataValuesMessageMap(DataValuesPage* b) => Module1.dcs();
+	internal unsafe static AFX_MSGMAP* GetDataValuesMessageMap(DataValuesPage* b) => Module1.DataValuesPageGetThisMessageMap();
 
 	internal unsafe static void DestroyCheckBox(SCheckBox* b)
 	{
@@ -627,17 +627,17 @@ internal partial class Module1
 
 	internal unsafe static void DestroyDataGridControl(WinFormsControlDataGridView* b)
 	{
-		Module1.exq((CWnd*)b);
+		Module1.WndDestroyWindow((CWnd*)b);
 	}
 
 	internal unsafe static void DataValuesDoDataExchange(DataValuesPage* b, CDataExchange* pDX)
 	{
-		Module1.ewp((SComboBox*)((byte*)b + 192), pDX);
-		Module1.ewo((SCheckBox*)((byte*)b + 348), pDX);
+		Module1.DataValuesExchangeComboBox((SComboBox*)((byte*)b + 192), pDX);
+		Module1.DataValuesExchangeCheckBox((SCheckBox*)((byte*)b + 348), pDX);
 		WinFormsControlDataGridView* ptr = (WinFormsControlDataGridView*)((byte*)b + 448);
 		// The grid window at offset 448 is created on first exchange (hwnd at +32 is zero and no
 		// existing window is attached) as item 603; failure to create it throws.
-		if (*(int*)((byte*)ptr + 32) == 0 && Module1.eup((CWnd*)ptr) == null && Module1.ded(ptr, 0U, 603, *(int*)((byte*)pDX + 4)) == 0)
+		if (*(int*)((byte*)ptr + 32) == 0 && Module1.WndGetControlUnknown((CWnd*)ptr) == null && Module1.WinFormsControlCreateManagedControl(ptr, 0U, 603, *(int*)((byte*)pDX + 4)) == 0)
 		{
 			Module1.AfxThrowNotSupportedException();
 		}
@@ -645,7 +645,7 @@ internal partial class Module1
 
 	internal unsafe static int DataValuesOnInitDialog(DataValuesPage* b)
 	{
-		int result = Module1.ewd((CPropertyPage*)b);
+		int result = Module1.PropertyPageOnInitDialog((CPropertyPage*)b);
 		// Arms a 100 ms timer whose id is the page pointer itself; DataValuesOnTimer matches on
 		// that id, so both must use the same value.
 		Module1.SetTimer((HWND__*)(*(int*)((byte*)b + 32)), (UIntPtr)b, 100U, default(delegate*<HWND__*, uint, UIntPtr, int, void>));
@@ -675,20 +675,20 @@ internal partial class Module1
 				// assume the grid site exists.
 				if (!flag2 && num == 13U && dataGridView.ContainsFocus)
 				{
-					return Module1.ddo(b, dataGridView, true, false) ? 1 : 0;
+					return Module1.DataValuesPageSelectNextCell(b, dataGridView, true, false) ? 1 : 0;
 				}
 			}
 			else if (dataGridView.ContainsFocus)
 			{
-				if (Module1.ddo(b, dataGridView, flag, flag2))
+				if (Module1.DataValuesPageSelectNextCell(b, dataGridView, flag, flag2))
 				{
 					return 1;
 				}
 			}
 			else
 			{
-				CWnd* focusWnd = Module1.exr(Module1.GetFocus());
-				CWnd* itemWnd = Module1.ewk((CWnd*)b, 601);
+				CWnd* focusWnd = Module1.WndFromHandle(Module1.GetFocus());
+				CWnd* itemWnd = Module1.WndGetDlgItem((CWnd*)b, 601);
 				// Tab from dialog item 601 moves focus into the grid and the key is consumed.
 				if (!flag2 && focusWnd == itemWnd)
 				{
@@ -697,7 +697,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return Module1.evy((CPropertyPage*)b, pMsg);
+		return Module1.PropertyPagePreTranslateMessage((CPropertyPage*)b, pMsg);
 	}
 
 	internal unsafe static void DataValuesUpdateSource(DataValuesPage* b)
@@ -713,8 +713,8 @@ internal partial class Module1
 			{
 				if (num == 1)
 				{
-					Module1.evx((CWnd*)((byte*)b + 348), 0);
-					Module1.evx((CWnd*)(*(int*)((byte*)b + 444)), 5);
+					Module1.WndShowWindow((CWnd*)((byte*)b + 348), 0);
+					Module1.WndShowWindow((CWnd*)(*(int*)((byte*)b + 444)), 5);
 					CWinFormsControlSite* ptr = (CWinFormsControlSite*)(*(int*)((byte*)b + 528));
 					Control control = null;
 					if (ptr != null)
@@ -731,29 +731,29 @@ internal partial class Module1
 						control2 = Module1.GetControlFromSite(ptr2);
 					}
 					((DataGridView)control2).ReadOnly = true;
-					Module1.eww((SListSourceMirage*)(*(int*)((byte*)b + 532)), ListItemData.ListSource.Database);
+					Module1.ListSourceMirageSetListSource((SListSourceMirage*)(*(int*)((byte*)b + 532)), ListItemData.ListSource.Database);
 					// A data source is attached only when the mirage has none yet, so an existing
 					// one is kept.
-					if (Module1.exc((SListSourceMirage*)(*(int*)((byte*)b + 532))) == null)
+					if (Module1.ListSourceMirageGetScriptDs((SListSourceMirage*)(*(int*)((byte*)b + 532))) == null)
 					{
-						ScriptDs* ds = Module1.ddw(b, (ScriptDs*)0);
+						ScriptDs* ds = Module1.DataValuesPageCreateScriptDs(b, (ScriptDs*)0);
 						int num2 = *(int*)((byte*)b + 532);
 						if (num2 != 0)
 						{
-							Module1.ewt((SListSourceMirage*)num2, ds);
+							Module1.ListSourceMirageSetScriptDs((SListSourceMirage*)num2, ds);
 						}
 					}
-					Module1.ewq((SListSourceMirage*)(*(int*)((byte*)b + 532)), 0);
+					Module1.ListSourceMirageSetValueField((SListSourceMirage*)(*(int*)((byte*)b + 532)), 0);
 					// Offset 589 holds the read-only state; it is set here from the mirage's
-					// answer (set when exe returns false).
-					int num3 = Module1.exe((SListSourceMirage*)(*(int*)((byte*)b + 532))) ? 0 : 1;
+					// answer (set when ListSourceMirageHasValueField returns false).
+					int num3 = Module1.ListSourceMirageHasValueField((SListSourceMirage*)(*(int*)((byte*)b + 532))) ? 0 : 1;
 					*(sbyte*)((byte*)b + 589) = (sbyte)num3;
 				}
 			}
 			else
 			{
-				Module1.evx((CWnd*)((byte*)b + 348), 5);
-				Module1.evx((CWnd*)(*(int*)((byte*)b + 444)), 0);
+				Module1.WndShowWindow((CWnd*)((byte*)b + 348), 5);
+				Module1.WndShowWindow((CWnd*)(*(int*)((byte*)b + 444)), 0);
 				CWinFormsControlSite* ptr3 = (CWinFormsControlSite*)(*(int*)((byte*)b + 528));
 				Control control3 = null;
 				if (ptr3 != null)
@@ -768,11 +768,11 @@ internal partial class Module1
 					control4 = Module1.GetControlFromSite(ptr4);
 				}
 				((DataGridView)control4).ReadOnly = false;
-				Module1.eww((SListSourceMirage*)(*(int*)((byte*)b + 532)), ListItemData.ListSource.Manual);
-				// Only when the checkbox state (ewv) is not 2 is the read-only flag refreshed from
+				Module1.ListSourceMirageSetListSource((SListSourceMirage*)(*(int*)((byte*)b + 532)), ListItemData.ListSource.Manual);
+				// Only when the checkbox state (CheckBoxGetCheck) is not 2 is the read-only flag refreshed from
 				// BM_GETCHECK (240) on the button at offset 380; otherwise the previous flag is
 				// kept.
-				if (Module1.ewv((SCheckBox*)((byte*)b + 348)) != 2)
+				if (Module1.CheckBoxGetCheck((SCheckBox*)((byte*)b + 348)) != 2)
 				{
 					int num4 = Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 380)), 240U, 0U, 0) > 0 ? 1 : 0;
 					*(sbyte*)((byte*)b + 589) = (sbyte)num4;
@@ -792,11 +792,11 @@ internal partial class Module1
 				}
 				((DataGridView)control6).ClearSelection();
 				byte b2 = (byte)((*(byte*)((byte*)b + 589)) == 0 ? 1 : 0);
-				Module1.ewy((DataValuesMirage*)((byte*)b + 536), b2 != 0);
+				Module1.DataValuesMirageSetEditable((DataValuesMirage*)((byte*)b + 536), b2 != 0);
 			}
 			// Re-read happens before the new selection is cached, so DataValuesPageUpdateGridColors
 			// sees the updated cached value only after the read.
-			Module1.ddn(b, DataValuesPage.EReadReason.SourceChanged);
+			Module1.DataValuesPageReadValues(b, DataValuesPage.EReadReason.SourceChanged);
 			*(int*)((byte*)b + 584) = num;
 			Module1.DataValuesPageUpdateGridColors(b);
 		}
@@ -804,7 +804,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyScriptEventDsAssistant(ScriptEventDsAssistant* b)
 	{
-		Module1.evj((ScriptEventAssistant*)b);
+		Module1.ScriptEventAssistantDestruct((ScriptEventAssistant*)b);
 	}
 
 	internal unsafe static void DataValuesOnTimer(DataValuesPage* b, uint timerId)
@@ -831,7 +831,7 @@ internal partial class Module1
 		// Toggles the checkbox: the new state is 1 when BM_GETCHECK currently reports unchecked, 0
 		// otherwise.
 		int num = Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 380)), 240U, 0U, 0) == 0 ? 1 : 0;
-		Module1.ewi((SCheckBox*)((byte*)b + 348), num);
+		Module1.CheckBoxSetCheck((SCheckBox*)((byte*)b + 348), num);
 		// The state is queried again after setting it so the flag reflects what the button
 		// actually holds.
 		bool flag = Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 380)), 240U, 0U, 0) > 0;
@@ -843,10 +843,10 @@ internal partial class Module1
 		}
 		((DataGridView)control).Columns[1].ReadOnly = flag;
 		DataValuesPage.EReadReason reason = flag ? DataValuesPage.EReadReason.ReadOnly : DataValuesPage.EReadReason.Editable;
-		Module1.ddn(b, reason);
+		Module1.DataValuesPageReadValues(b, reason);
 		*(bool*)((byte*)b + 589) = flag;
 		byte b2 = (byte)(flag ? 0 : 1);
-		Module1.ewy((DataValuesMirage*)((byte*)b + 536), b2 != 0);
+		Module1.DataValuesMirageSetEditable((DataValuesMirage*)((byte*)b + 536), b2 != 0);
 		Module1.DataValuesPageUpdateGridColors(b);
 	}
 }

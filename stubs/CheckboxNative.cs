@@ -259,13 +259,13 @@ internal unsafe partial class Module1
     /// <summary>CButton's destructor: destroys its window.</summary>
     internal static void exi(CButton* b)
     {
-        exq((CWnd*)b);
+        WndDestroyWindow((CWnd*)b);
     }
 
     /// <summary>The native sink: the parent gets WM_COMMAND with the control's id (BN_CLICKED).</summary>
     internal static void OnCheckBoxCheckedChanged(SDotNetCheckBox* b, object sender, EventArgs e)
     {
         CheckBox box = CheckBoxOf(b);
-        ffj(exr((HWND__*)box.Parent.Handle), uint.Parse(box.Name));
+        ffj(WndFromHandle((HWND__*)box.Parent.Handle), uint.Parse(box.Name));
     }
 }

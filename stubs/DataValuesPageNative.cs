@@ -29,7 +29,7 @@ internal unsafe partial class Module1
     private static IntPtr s_dataValuesMap;
 
     /// <summary>The page's constructor: its dialog, the mirages and the grid's delegate map.</summary>
-    internal static DataValuesPage* dct(DataValuesPage* b)
+    internal static DataValuesPage* DataValuesPageConstruct(DataValuesPage* b)
     {
         byte* p = (byte*)b;
         UserControl page = new UserControl { Size = new Size(320, 280) };
@@ -45,7 +45,7 @@ internal unsafe partial class Module1
         }
         combo.SelectedIndex = 0;
         AttachControl((CWnd*)b, page);
-        *(int*)(p + 444) = (int)exr((HWND__*)items[2].Handle);
+        *(int*)(p + 444) = (int)WndFromHandle((HWND__*)items[2].Handle);
         *(int*)(p + 532) = (int)@new(16u);
         *(int*)(p + 580) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return b;
@@ -53,7 +53,7 @@ internal unsafe partial class Module1
 
     /// <summary>CWinFormsControl::CreateManagedControl: the grid in place of the placeholder, with
     /// its two columns, its editable colours in Tag, and the page's CellValueChanged sink.</summary>
-    internal static int ded(Microsoft.VisualC.MFC.WinFormsControlDataGridView* b, uint dwStyle, int nPlaceHolderID, int pParentWnd)
+    internal static int WinFormsControlCreateManagedControl(Microsoft.VisualC.MFC.WinFormsControlDataGridView* b, uint dwStyle, int nPlaceHolderID, int pParentWnd)
     {
         Control[] found = ControlOf((CWnd*)pParentWnd).Controls.Find(nPlaceHolderID.ToString(), true);
         if (found.Length == 0)
@@ -72,7 +72,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The CWnd when it has a window, else null.</summary>
-    internal static CWnd* eup(CWnd* b) => *(int*)((byte*)b + 32) == 0 ? null : b;
+    internal static CWnd* WndGetControlUnknown(CWnd* b) => *(int*)((byte*)b + 32) == 0 ? null : b;
 
     /// <summary>DDX_Control: attaches the dialog's item to the CWnd block on first exchange.</summary>
     private static void DataValuesAttachItem(CWnd* b, CDataExchange* pDX, int id)
@@ -83,16 +83,16 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void ewp(SComboBox* b, CDataExchange* pDX) => DataValuesAttachItem((CWnd*)b, pDX, DataValuesComboId);
+    internal static void DataValuesExchangeComboBox(SComboBox* b, CDataExchange* pDX) => DataValuesAttachItem((CWnd*)b, pDX, DataValuesComboId);
 
-    internal static void ewo(SCheckBox* b, CDataExchange* pDX) => DataValuesAttachItem((CWnd*)b, pDX, DataValuesCheckId);
+    internal static void DataValuesExchangeCheckBox(SCheckBox* b, CDataExchange* pDX) => DataValuesAttachItem((CWnd*)b, pDX, DataValuesCheckId);
 
     /// <summary>CPropertyPage::OnInitDialog: the default focus is kept.</summary>
-    internal static int ewd(CPropertyPage* b) => 1;
+    internal static int PropertyPageOnInitDialog(CPropertyPage* b) => 1;
 
     /// <summary>CPropertyPage::PreTranslateMessage: Tab (Shift+Tab backwards) moves the focus to
     /// the page's next control and is consumed; nothing else is handled.</summary>
-    internal static int evy(CPropertyPage* b, tagMSG* pMsg)
+    internal static int PropertyPagePreTranslateMessage(CPropertyPage* b, tagMSG* pMsg)
     {
         if (*(int*)((byte*)pMsg + 4) != 256 || *(int*)((byte*)pMsg + 8) != 9)
         {
@@ -108,16 +108,16 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CButton::SetCheck.</summary>
-    internal static void ewi(SCheckBox* b, int nCheck)
+    internal static void CheckBoxSetCheck(SCheckBox* b, int nCheck)
     {
         ((CheckBox)ControlOf((CWnd*)b)).CheckState = (CheckState)nCheck;
     }
 
     /// <summary>CButton::GetCheck.</summary>
-    internal static int ewv(SCheckBox* b) => (int)((CheckBox)ControlOf((CWnd*)b)).CheckState;
+    internal static int CheckBoxGetCheck(SCheckBox* b) => (int)((CheckBox)ControlOf((CWnd*)b)).CheckState;
 
     /// <summary>Reads the values again: made read-only, they become the texts.</summary>
-    internal static void ddn(DataValuesPage* b, DataValuesPage.EReadReason reason)
+    internal static void DataValuesPageReadValues(DataValuesPage* b, DataValuesPage.EReadReason reason)
     {
         if (reason == DataValuesPage.EReadReason.ReadOnly)
         {
@@ -129,7 +129,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The page's own data source: a copy of source, or a new one.</summary>
-    internal static ScriptDs* ddw(DataValuesPage* b, ScriptDs* source)
+    internal static ScriptDs* DataValuesPageCreateScriptDs(DataValuesPage* b, ScriptDs* source)
     {
         ScriptDs* ds = (ScriptDs*)@new(16u);
         if (source != null)
@@ -140,42 +140,42 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Deletes the data source the mirage owns.</summary>
-    internal static void ews(SListSourceMirage* b)
+    internal static void ListSourceMirageDeleteScriptDs(SListSourceMirage* b)
     {
         delete((void*)*(int*)((byte*)b + 4));
         *(int*)((byte*)b + 4) = 0;
     }
 
-    internal static void ewt(SListSourceMirage* b, ScriptDs* ds)
+    internal static void ListSourceMirageSetScriptDs(SListSourceMirage* b, ScriptDs* ds)
     {
         *(int*)((byte*)b + 4) = (int)ds;
     }
 
-    internal static void eww(SListSourceMirage* b, ListItemData.ListSource source)
+    internal static void ListSourceMirageSetListSource(SListSourceMirage* b, ListItemData.ListSource source)
     {
         *(int*)b = (int)source;
     }
 
-    internal static ScriptDs* exc(SListSourceMirage* b) => (ScriptDs*)*(int*)((byte*)b + 4);
+    internal static ScriptDs* ListSourceMirageGetScriptDs(SListSourceMirage* b) => (ScriptDs*)*(int*)((byte*)b + 4);
 
     /// <summary>Whether the values come from a field of their own rather than the text.</summary>
-    internal static bool exe(SListSourceMirage* b) => *(int*)((byte*)b + 8) != 0;
+    internal static bool ListSourceMirageHasValueField(SListSourceMirage* b) => *(int*)((byte*)b + 8) != 0;
 
     /// <summary>Sets the field the values come from.</summary>
-    internal static void ewq(SListSourceMirage* b, int n)
+    internal static void ListSourceMirageSetValueField(SListSourceMirage* b, int n)
     {
         *(int*)((byte*)b + 8) = n;
     }
 
-    internal static void ewy(DataValuesMirage* b, bool bEditable)
+    internal static void DataValuesMirageSetEditable(DataValuesMirage* b, bool bEditable)
     {
         *(bool*)b = bEditable;
     }
 
-    internal static AFX_MSGMAP* dcs() => NewMessageMap(ref s_dataValuesMap);
+    internal static AFX_MSGMAP* DataValuesPageGetThisMessageMap() => NewMessageMap(ref s_dataValuesMap);
 
     /// <summary>~ScriptEventAssistant: frees its helper's gcroot.</summary>
-    internal static void evj(ScriptEventAssistant* b)
+    internal static void ScriptEventAssistantDestruct(ScriptEventAssistant* b)
     {
         if (*(int*)((byte*)b + 4) != 0)
         {

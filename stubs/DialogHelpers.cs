@@ -15,7 +15,7 @@ internal unsafe partial class Module1
     private static System.IntPtr s_promptPageMessageMap;
 
     /// <summary>SDialog::Create: the dialog's window is a modeless form, shown.</summary>
-    internal static int ezg(SDialog* b)
+    internal static int DialogCreate(SDialog* b)
     {
         System.Windows.Forms.Form form = new System.Windows.Forms.Form();
         form.ShowInTaskbar = false;
@@ -25,15 +25,15 @@ internal unsafe partial class Module1
     }
 
     /// <summary>SDialog::Close: the form closes and the window is destroyed.</summary>
-    internal static void ezf(SDialog* b)
+    internal static void DialogClose(SDialog* b)
     {
         System.Windows.Forms.Control form = ControlOf((CWnd*)b);
         if (form != null)
         {
             ((System.Windows.Forms.Form)form).Close();
-            exq((CWnd*)b);
+            WndDestroyWindow((CWnd*)b);
         }
     }
 
-    internal static AFX_MSGMAP* djz() => NewMessageMap(ref s_promptPageMessageMap);
+    internal static AFX_MSGMAP* PromptPageGetThisMessageMap() => NewMessageMap(ref s_promptPageMessageMap);
 }

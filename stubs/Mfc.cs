@@ -42,7 +42,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::FromHandle: the window's CWnd, made on first use.</summary>
-    internal static CWnd* exr(HWND__* h)
+    internal static CWnd* WndFromHandle(HWND__* h)
     {
         if (h == null)
         {
@@ -65,7 +65,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::DestroyWindow: the control is disposed and the CWnd forgets it.</summary>
-    internal static int exq(CWnd* b)
+    internal static int WndDestroyWindow(CWnd* b)
     {
         if (b == null || *(int*)((byte*)b + 32) == 0)
         {
@@ -93,7 +93,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::GetDlgItem: the child whose Name is the id in decimal.</summary>
-    internal static CWnd* ewk(CWnd* b, int id)
+    internal static CWnd* WndGetDlgItem(CWnd* b, int id)
     {
         Control parent = ControlOf(b);
         if (parent == null)
@@ -101,11 +101,11 @@ internal unsafe partial class Module1
             return null;
         }
         Control[] found = parent.Controls.Find(id.ToString(), true);
-        return found.Length == 0 ? null : exr((HWND__*)found[0].Handle);
+        return found.Length == 0 ? null : WndFromHandle((HWND__*)found[0].Handle);
     }
 
     /// <summary>CWnd::ShowWindow: SW_HIDE (0) hides, anything else shows; gives the old state.</summary>
-    internal static int evx(CWnd* b, int nCmdShow)
+    internal static int WndShowWindow(CWnd* b, int nCmdShow)
     {
         Control c = ControlOf(b);
         bool was = c.Visible;
@@ -114,7 +114,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::EnableWindow.</summary>
-    internal static int ewj(CWnd* b, int bEnable)
+    internal static int WndEnableWindow(CWnd* b, int bEnable)
     {
         Control c = ControlOf(b);
         bool wasDisabled = !c.Enabled;
@@ -123,13 +123,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::UpdateWindow.</summary>
-    internal static void eyb(CWnd* b)
+    internal static void WndUpdateWindow(CWnd* b)
     {
         ControlOf(b).Update();
     }
 
     /// <summary>CWnd::SetWindowText.</summary>
-    internal static void fba(CWnd* b, char* text)
+    internal static void WndSetWindowText(CWnd* b, char* text)
     {
         ControlOf(b).Text = new string(text);
     }

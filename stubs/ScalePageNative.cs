@@ -1,7 +1,7 @@
 // Stand-in: the scale page's native half (its MFC property page). +1012 the status text window,
 // +1388 the hosted scale control (site at +1468), +1584/+1588/+1592 the gcroots of the settings,
 // the scales depot and the scale-models depot, +1604 the connected byte, +1605 the enabled state
-// of the page's setting controls, which dtm sets.
+// of the page's setting controls, which ScalePageEnableSettingControls sets.
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Seagull.Controls.ScaleInput;
@@ -11,7 +11,7 @@ using Seagull.Scales.Configuration;
 
 internal unsafe partial class Module1
 {
-    internal static ScalePage* dsl(ScalePage* b)
+    internal static ScalePage* ScalePageConstruct(ScalePage* b)
     {
         byte* p = (byte*)b;
         *(int*)(p + 1584) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new ScaleSettings()));
@@ -27,7 +27,7 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static void dtm(ScalePage* b, bool bEnable)
+    internal static void ScalePageEnableSettingControls(ScalePage* b, bool bEnable)
     {
         ((byte*)b)[1605] = bEnable ? (byte)1 : (byte)0;
     }

@@ -60,7 +60,7 @@ internal unsafe partial class Module1
             dialog = (byte*)@new(48u);
             *(int*)(dialog + 20) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
             Control parent = ControlOf((CWnd*)b).Parent;
-            *(int*)(dialog + 28) = parent == null ? 0 : (int)exr((HWND__*)parent.Handle);
+            *(int*)(dialog + 28) = parent == null ? 0 : (int)WndFromHandle((HWND__*)parent.Handle);
             *(int*)(dialog + 36) = (int)b;
             *(int*)((byte*)b + 292) = (int)dialog;
         }

@@ -190,7 +190,7 @@ public unsafe class WindowTests
     {
       Button button = new Button { Bounds = new Rectangle(10, 20, 30, 40) };
       form.Controls.Add(button);
-      CWnd* wnd = Module1.exr((HWND__*)button.Handle);
+      CWnd* wnd = Module1.WndFromHandle((HWND__*)button.Handle);
       Assert.Equal(button.Handle, new SIWin32WindowWrapper(wnd).Handle);
       Assert.Equal(IntPtr.Zero, new SIWin32WindowWrapper((CWnd*)null).Handle);
       Assert.Equal(button.Handle, new CWin32Window((HWND__*)button.Handle).Handle);
@@ -223,12 +223,12 @@ public unsafe class DialogHelperTests
       combo.Items.AddRange(new object[] { "a", "b" });
       form.Controls.Add(bar);
       form.Controls.Add(combo);
-      var progress = (CProgressCtrl*)Module1.exr((HWND__*)bar.Handle);
+      var progress = (CProgressCtrl*)Module1.WndFromHandle((HWND__*)bar.Handle);
       Module1.ProgressSetRange(progress, 5, 250);
       Assert.Equal(5, Module1.ProgressSetPos(progress, 999));
       Assert.Equal(250, Module1.ProgressSetPos(progress, 1));
       Assert.Equal(new[] { 5, 250, 5 }, new[] { bar.Minimum, bar.Maximum, bar.Value });
-      Module1.ComboBoxResetContent((CComboBox*)Module1.exr((HWND__*)combo.Handle));
+      Module1.ComboBoxResetContent((CComboBox*)Module1.WndFromHandle((HWND__*)combo.Handle));
       Assert.Empty(combo.Items);
     }
     var box = (SMessageWaitBox*)Native.Block(160);

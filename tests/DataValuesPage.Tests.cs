@@ -52,7 +52,7 @@ public unsafe class DataValuesPageTests
 
     combo.SelectedIndex = 1;
     Module1.DataValuesUpdateSource(page);
-    ScriptDs* ds = Module1.exc(mirage);
+    ScriptDs* ds = Module1.ListSourceMirageGetScriptDs(mirage);
     Assert.True(!grid.Enabled && grid.ReadOnly && ds != null);
     Assert.Equal((int)ListItemData.ListSource.Database, *(int*)mirage);
     Assert.True(p[589] == 1 && *(int*)(p + 584) == 1);
@@ -66,7 +66,7 @@ public unsafe class DataValuesPageTests
     Assert.Empty(grid.SelectedCells);
     combo.SelectedIndex = 1;
     Module1.DataValuesUpdateSource(page);
-    Assert.True(Module1.exc(mirage) == ds);
+    Assert.True(Module1.ListSourceMirageGetScriptDs(mirage) == ds);
 
     combo.SelectedIndex = 0;
     Module1.DataValuesUpdateSource(page);
@@ -118,7 +118,7 @@ public unsafe class DataValuesPageTests
     Assert.Equal(1, Key(page, 9));
     Assert.Equal(new Point(0, 1), grid.CurrentCellAddress);
 
-    Module1.ControlOf(Module1.ewk((CWnd*)page, 601)).Focus();
+    Module1.ControlOf(Module1.WndGetDlgItem((CWnd*)page, 601)).Focus();
     Application.DoEvents();
     Assert.Equal(1, Key(page, 9));
     Assert.Equal(new Point(0, 0), grid.CurrentCellAddress);
@@ -151,7 +151,7 @@ public unsafe class DataValuesPageTests
     ds[0] = 7;
     *(int*)(items + 4) = (int)ds;
     Module1.DataValuesPageSetListItems(page, (ListItemData*)items);
-    byte* now = (byte*)Module1.exc(mirage);
+    byte* now = (byte*)Module1.ListSourceMirageGetScriptDs(mirage);
     Assert.True(now != null && now != ds && now[0] == 7);
   }
 }
