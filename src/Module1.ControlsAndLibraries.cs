@@ -149,19 +149,19 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The font is applied only when there is no screen font or its handle field is zero. fee runs
-    /// first, and the screen font is then read again, because fee may create it.
+    /// The font is applied only when there is no screen font or its handle field is zero. ScreenFontCreateHandle runs
+    /// first, and the screen font is then read again, because ScreenFontCreateHandle may create it.
     /// </summary>
     internal static unsafe void ApplyTextControlFont(TextControlData* pTextControlData, CWnd* pControl)
     {
-        ScreenFont* font = eqf((ControlStringData*)pTextControlData);
+        ScreenFont* font = ControlStringDataGetScreenFont((ControlStringData*)pTextControlData);
         if (font == null || *(int*)((nint)font + 4) == 0)
         {
-            fee(font);
+            ScreenFontCreateHandle(font);
             if (pControl != null)
             {
                 void* fontHandle;
-                CFont* screenFont = (CFont*)eqf((ControlStringData*)pTextControlData);
+                CFont* screenFont = (CFont*)ControlStringDataGetScreenFont((ControlStringData*)pTextControlData);
                 if (screenFont == null)
                 {
                     fontHandle = null;
@@ -178,7 +178,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Style bit 8192 (0x2000) is added when exf reports 2 and removed otherwise. ewl takes the
+    /// Style bit 8192 (0x2000) is added when TextControlDataGetTextDirection reports 2 and removed otherwise. WndModifyStyle takes the
     /// bits to remove first and the bits to add second.
     /// </summary>
     internal static unsafe void UpdateTextDirectionStyle(TextControlView* b)
@@ -189,13 +189,13 @@ internal partial class Module1
             CWnd* editControl = (CWnd*)*(int*)((nint)b + 568);
             if (editControl != null)
             {
-                if (exf(data) == 2)
+                if (TextControlDataGetTextDirection(data) == 2)
                 {
-                    ewl(editControl, 0u, 8192u, 0u);
+                    WndModifyStyle(editControl, 0u, 8192u, 0u);
                 }
                 else
                 {
-                    ewl(editControl, 8192u, 0u, 0u);
+                    WndModifyStyle(editControl, 8192u, 0u, 0u);
                 }
             }
         }
@@ -204,17 +204,17 @@ internal partial class Module1
     /// <summary>
     /// A placement command is sent only when this view's data is the current selection and its
     /// placement is not 2. Placement 0 maps to 5017 or 5018, and any other placement maps to 5015
-    /// or 5016, with the second id used when exf reports 2.
+    /// or 5016, with the second id used when TextControlDataGetTextDirection reports 2.
     /// </summary>
     internal static unsafe void UpdatePlacementCommand(TextControlView* b)
     {
         TextControlData* data = (TextControlData*)*(int*)((nint)b + 580);
-        if (data != null && fdk(data) != null)
+        if (data != null && TextControlDataGetFormatDoc(data) != null)
         {
             FormatDoc* document = (FormatDoc*)*(int*)((nint)b + 456);
             if (document != null)
             {
-                SelectionManager* selection = ffp(document);
+                SelectionManager* selection = FormatDocGetSelectionManager(document);
                 CWnd* commandTarget = (CWnd*)*(int*)((nint)b + 692);
                 if (commandTarget != null && selection != null)
                 {
@@ -232,18 +232,18 @@ internal partial class Module1
                     // The data pointer is read again here because the calls above may have
                     // replaced the view's data.
                     data = (TextControlData*)*(int*)((nint)b + 580);
-                    if (selected == data && ffs(data) != (TextControlData.Placement)2)
+                    if (selected == data && TextControlDataGetPlacement(data) != (TextControlData.Placement)2)
                     {
                         uint commandId;
-                        if (ffs(data) == (TextControlData.Placement)0)
+                        if (TextControlDataGetPlacement(data) == (TextControlData.Placement)0)
                         {
-                            commandId = exf(data) != 2 ? 5017u : 5018u;
+                            commandId = TextControlDataGetTextDirection(data) != 2 ? 5017u : 5018u;
                         }
                         else
                         {
-                            commandId = exf(data) != 2 ? 5015u : 5016u;
+                            commandId = TextControlDataGetTextDirection(data) != 2 ? 5015u : 5016u;
                         }
-                        ffj(commandTarget, commandId);
+                        WndSendCommand(commandTarget, commandId);
                     }
                 }
             }
@@ -252,7 +252,7 @@ internal partial class Module1
 
     internal static unsafe int CreateFontFromLogFont(CFont* b, tagLOGFONTW* lpLogFont)
     {
-        return fgj((CGdiObject*)b, (void*)CreateFontIndirectW(lpLogFont));
+        return GdiObjectAttach((CGdiObject*)b, (void*)CreateFontIndirectW(lpLogFont));
     }
 
     internal static unsafe void InitializeWindowMessage1()

@@ -51,7 +51,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				ptr2 = Module1.cuk(ptr);
+				ptr2 = Module1.CheckboxControlDataConstruct(ptr);
 				flag = true;
 			}
 			else
@@ -72,7 +72,7 @@ internal partial class Module1
 		return (CObject*)ptr2;
 	}
 
-	internal unsafe static CRuntimeClass* GetCheckboxRuntimeClass() => Module1.epb();
+	internal unsafe static CRuntimeClass* GetCheckboxRuntimeClass() => Module1.CheckboxControlDataGetThisClass();
 
 	/// <summary>
 	/// Despite the name, this returns a freshly constructed default checkbox; no fields are copied
@@ -87,7 +87,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				ptr2 = Module1.cuk(ptr);
+				ptr2 = Module1.CheckboxControlDataConstruct(ptr);
 				flag = true;
 			}
 			else
@@ -108,8 +108,8 @@ internal partial class Module1
 
 	internal unsafe static void SerializeCheckbox(CheckboxControlData* b, SArchive* ar)
 	{
-		Module1.eow((PromptEntryControlData*)b, ar);
-		uint version = Module1.eov(ar, 0U);
+		Module1.PromptEntryControlDataSerialize((PromptEntryControlData*)b, ar);
+		uint version = Module1.SArchiveSerializeVersion(ar, 0U);
 		// Bit 0 of the archive mode at offset 28 set means loading; clear means storing.
 		if ((*(int*)((byte*)ar + 28) & 1) == 0)
 		{
@@ -118,48 +118,48 @@ internal partial class Module1
 			// Each string is written as a length prefix followed by its UTF-16 characters, so byte
 			// count is length shifted left by one (e.g. 5 chars write 10 bytes).
 			Module1.AfxWriteStringLength(ptr2, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr), 1);
-			Module1.epq(ptr2, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr) << 1));
+			Module1.ArchiveWrite(ptr2, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr) << 1));
 			ATL.CStringT* ptr3 = (ATL.CStringT*)((byte*)b + 1064);
 			CArchive* ptr4 = (CArchive*)((byte*)ar + 4);
 			Module1.AfxWriteStringLength(ptr4, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3), 1);
-			Module1.epq(ptr4, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr3), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3) << 1));
+			Module1.ArchiveWrite(ptr4, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr3), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3) << 1));
 			ATL.CStringT* ptr5 = (ATL.CStringT*)((byte*)b + 1068);
 			CArchive* ptr6 = (CArchive*)((byte*)ar + 4);
 			Module1.AfxWriteStringLength(ptr6, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5), 1);
-			Module1.epq(ptr6, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr5), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5) << 1));
+			Module1.ArchiveWrite(ptr6, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr5), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5) << 1));
 			// Load and store must keep the same order: three strings at 1060, 1064, 1068, then the
 			// int at 1076.
-			Module1.cwr((CArchive*)((byte*)ar + 4), *(int*)((byte*)b + 1076));
+			Module1.ArchiveWriteInt((CArchive*)((byte*)ar + 4), *(int*)((byte*)b + 1076));
 		}
 		else
 		{
 			SArchive* ptr7 = (SArchive*)((byte*)ar + 4);
-			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1060));
-			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1064));
-			Module1.cwq((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1068));
-			Module1.cwj((CArchive*)ptr7, (int*)((byte*)b + 1076));
+			Module1.ArchiveReadString((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1060));
+			Module1.ArchiveReadString((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1064));
+			Module1.ArchiveReadString((CArchive*)ptr7, (ATL.CStringT*)((byte*)b + 1068));
+			Module1.ArchiveReadInt((CArchive*)ptr7, (int*)((byte*)b + 1076));
 		}
 		// Archives at version 87803 or later carry an extra trailing block, read or written by
-		// eor.
+		// SArchiveSerializeTrailingBlock.
 		if (version >= 87803U)
 		{
-			Module1.eor(ar);
+			Module1.SArchiveSerializeTrailingBlock(ar);
 		}
 	}
 
 	internal unsafe static void GetCheckboxDisplayProperties(CheckboxControlData* b, ObjectDisplayProperties* displayProperties)
 	{
-		Module1.eoq((ObjectData*)b, displayProperties);
+		Module1.ObjectDataGetDisplayProperties((ObjectData*)b, displayProperties);
 		// Display mode 2 substitutes resource 33211 for the default display text.
 		if (*(int*)((byte*)displayProperties + 48) == 2)
 		{
-			Module1.eop(displayProperties, 33211U);
+			Module1.ObjectDisplayPropertiesLoadDisplayText(displayProperties, 33211U);
 		}
 	}
 
 	internal unsafe static void CreateCheckboxWindow(CheckboxControlData* b, CWnd* pParent)
 	{
-		Module1.cxw(b, pParent);
+		Module1.CheckboxControlDataCreateControl(b, pParent);
 	}
 
 	internal unsafe static bool CheckboxSupportsRotation(CheckboxControlData* b) => false;
@@ -316,18 +316,18 @@ internal partial class Module1
 		{
 			return null;
 		}
-		SDotNetCheckBox* ptr = Module1.cya(pParent, rLocation, controlId);
+		SDotNetCheckBox* ptr = Module1.SDotNetCheckBoxCreate(pParent, rLocation, controlId);
 		if (ptr == null)
 		{
 			return null;
 		}
-		Module1.elh(ptr, false);
-		Module1.elg(ptr, false);
-		Module1.cxy(pData, ptr);
-		// The font is applied after cxy and before cxz, keeping that setup order on the new
+		Module1.SDotNetCheckBoxSetThreeState(ptr, false);
+		Module1.SDotNetCheckBoxSetAutoSize(ptr, false);
+		Module1.CheckboxControlDataUpdateControl(pData, ptr);
+		// The font is applied after CheckboxControlDataUpdateControl and before CheckboxControlDataShowControl, keeping that setup order on the new
 		// control.
 		Module1.UpdateCheckBoxFont(pData, ptr);
-		Module1.cxz(pData, ptr);
+		Module1.CheckboxControlDataShowControl(pData, ptr);
 		return ptr;
 	}
 
@@ -335,7 +335,7 @@ internal partial class Module1
 	{
 		// The font is refreshed before each draw so font changes in the data show on screen.
 		Module1.UpdateCheckBoxFont((CheckboxControlData*)(*(int*)((byte*)b + 580)), (SDotNetCheckBox*)(*(int*)((byte*)b + 584)));
-		Module1.eqj((ControlView*)b, pDC);
+		Module1.ControlViewOnDraw((ControlView*)b, pDC);
 	}
 
 	internal unsafe static void UpdateCheckBoxFont(CheckboxControlData* pCheckboxControlData, SDotNetCheckBox* pControl)
@@ -344,12 +344,12 @@ internal partial class Module1
 		{
 			if (pControl != null)
 			{
-				ScreenFont* ptr = Module1.eqf((ControlStringData*)pCheckboxControlData);
+				ScreenFont* ptr = Module1.ControlStringDataGetScreenFont((ControlStringData*)pCheckboxControlData);
 				// No font is applied when the data has no screen font; the LOGFONT starts 8 bytes
 				// into it.
 				if (ptr != null)
 				{
-					Module1.elo(pControl, (tagLOGFONTW*)((byte*)ptr + 8), 1);
+					Module1.SDotNetCheckBoxSetFont(pControl, (tagLOGFONTW*)((byte*)ptr + 8), 1);
 				}
 			}
 		}
@@ -622,7 +622,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyCheckBox(SCheckBox* b)
 	{
-		Module1.exi((CButton*)b);
+		Module1.ButtonDestruct((CButton*)b);
 	}
 
 	internal unsafe static void DestroyDataGridControl(WinFormsControlDataGridView* b)

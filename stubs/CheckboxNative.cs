@@ -28,7 +28,7 @@ internal unsafe partial class Module1
     private static CRuntimeClass* s_checkboxClass;
 
     /// <summary>The constructor: empty strings, state 0.</summary>
-    internal static CheckboxControlData* cuk(CheckboxControlData* b)
+    internal static CheckboxControlData* CheckboxControlDataConstruct(CheckboxControlData* b)
     {
         StringConstruct((ATL.CStringT*)((byte*)b + 1060));
         StringConstruct((ATL.CStringT*)((byte*)b + 1064));
@@ -38,7 +38,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The base's Serialize: like CObject's, it has nothing of its own to write.</summary>
-    internal static void eow(PromptEntryControlData* b, SArchive* ar)
+    internal static void PromptEntryControlDataSerialize(PromptEntryControlData* b, SArchive* ar)
     {
     }
 
@@ -46,35 +46,35 @@ internal unsafe partial class Module1
 
     /// <summary>The schema version: stored as a 4-byte int (the archive's, or the default when it
     /// has none), or read back.</summary>
-    internal static uint eov(SArchive* ar, uint defaultVersion)
+    internal static uint SArchiveSerializeVersion(SArchive* ar, uint defaultVersion)
     {
         CArchive* a = (CArchive*)((byte*)ar + 4);
         int version = *(int*)((byte*)ar + 44);
         if (IsLoading(ar))
         {
-            cwj(a, &version);
+            ArchiveReadInt(a, &version);
             return (uint)version;
         }
         if (version == 0)
         {
             version = (int)defaultVersion;
         }
-        cwr(a, version);
+        ArchiveWriteInt(a, version);
         return (uint)version;
     }
 
     /// <summary>The trailing block: a byte count and that many bytes; stored empty, skipped when
     /// read.</summary>
-    internal static void eor(SArchive* ar)
+    internal static void SArchiveSerializeTrailingBlock(SArchive* ar)
     {
         CArchive* a = (CArchive*)((byte*)ar + 4);
         if (!IsLoading(ar))
         {
-            cwr(a, 0);
+            ArchiveWriteInt(a, 0);
             return;
         }
         int count;
-        cwj(a, &count);
+        ArchiveReadInt(a, &count);
         if (Reader(a).ReadBytes(count).Length != count)
         {
             throw new EndOfStreamException();
@@ -113,13 +113,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CArchive::Write.</summary>
-    internal static void epq(CArchive* ar, void* lpBuf, uint nMax)
+    internal static void ArchiveWrite(CArchive* ar, void* lpBuf, uint nMax)
     {
         new UnmanagedMemoryStream((byte*)lpBuf, nMax).CopyTo(ArchiveStream(ar));
     }
 
     /// <summary>Reads a CString in MFC's format (UTF-16, or one byte a character).</summary>
-    internal static void cwq(CArchive* ar, ATL.CStringT* str)
+    internal static void ArchiveReadString(CArchive* ar, ATL.CStringT* str)
     {
         BinaryReader r = Reader(ar);
         int charSize = 1;
@@ -150,37 +150,37 @@ internal unsafe partial class Module1
         StringAssign(str, charSize == 2 ? Encoding.Unicode.GetString(bytes) : Encoding.GetEncoding(28591).GetString(bytes));
     }
 
-    internal static void cwr(CArchive* ar, int i)
+    internal static void ArchiveWriteInt(CArchive* ar, int i)
     {
         Writer(ar).Write(i);
     }
 
-    internal static void cwj(CArchive* ar, int* i)
+    internal static void ArchiveReadInt(CArchive* ar, int* i)
     {
         *i = Reader(ar).ReadInt32();
     }
 
     /// <summary>The base's display properties: no display text of its own.</summary>
-    internal static void eoq(ObjectData* b, ObjectDisplayProperties* displayProperties)
+    internal static void ObjectDataGetDisplayProperties(ObjectData* b, ObjectDisplayProperties* displayProperties)
     {
         StringDestruct((ATL.CStringT*)displayProperties);
     }
 
     /// <summary>The display text from the string table.</summary>
-    internal static void eop(ObjectDisplayProperties* b, uint resourceId)
+    internal static void ObjectDisplayPropertiesLoadDisplayText(ObjectDisplayProperties* b, uint resourceId)
     {
         StringLoadString((ATL.CStringT*)b, resourceId);
     }
 
     /// <summary>Creates the object's control at its rectangle in the parent.</summary>
-    internal static void cxw(CheckboxControlData* b, CWnd* pParent)
+    internal static void CheckboxControlDataCreateControl(CheckboxControlData* b, CWnd* pParent)
     {
         *(int*)((byte*)b + 1072) = (int)CreateCheckBoxControl(pParent, (CRect*)((byte*)b + 8), b, 0);
     }
 
     /// <summary>A hidden CheckBox named by the id, child of the parent at the rectangle, whose
     /// CheckedChanged goes through the delegate map's proxy.</summary>
-    internal static SDotNetCheckBox* cya(CWnd* pParent, CRect* rLocation, int controlId)
+    internal static SDotNetCheckBox* SDotNetCheckBoxCreate(CWnd* pParent, CRect* rLocation, int controlId)
     {
         Control parent = ControlOf(pParent);
         if (parent == null)
@@ -203,19 +203,19 @@ internal unsafe partial class Module1
     private static CheckBox CheckBoxOf(SDotNetCheckBox* b) => (CheckBox)ControlOf(GetControlWindow(b));
 
     /// <summary>Three-state checking.</summary>
-    internal static void elh(SDotNetCheckBox* b, bool bValue)
+    internal static void SDotNetCheckBoxSetThreeState(SDotNetCheckBox* b, bool bValue)
     {
         CheckBoxOf(b).ThreeState = bValue;
     }
 
     /// <summary>Sizing to the text (off keeps the rectangle).</summary>
-    internal static void elg(SDotNetCheckBox* b, bool bValue)
+    internal static void SDotNetCheckBoxSetAutoSize(SDotNetCheckBox* b, bool bValue)
     {
         CheckBoxOf(b).AutoSize = bValue;
     }
 
     /// <summary>Shows the data's caption and state.</summary>
-    internal static void cxy(CheckboxControlData* b, SDotNetCheckBox* pControl)
+    internal static void CheckboxControlDataUpdateControl(CheckboxControlData* b, SDotNetCheckBox* pControl)
     {
         CheckBox box = CheckBoxOf(pControl);
         box.Text = new string(SimpleStringGetString((ATL.CSimpleStringT*)((byte*)b + 1060)));
@@ -223,14 +223,14 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Shows the control once it is set up.</summary>
-    internal static void cxz(CheckboxControlData* b, SDotNetCheckBox* pControl)
+    internal static void CheckboxControlDataShowControl(CheckboxControlData* b, SDotNetCheckBox* pControl)
     {
         CheckBoxOf(pControl).Visible = true;
     }
 
-    internal static ScreenFont* eqf(ControlStringData* b) => (ScreenFont*)*(int*)((byte*)b + 996);
+    internal static ScreenFont* ControlStringDataGetScreenFont(ControlStringData* b) => (ScreenFont*)*(int*)((byte*)b + 996);
 
-    internal static void elo(SDotNetCheckBox* b, tagLOGFONTW* lf, int bRedraw)
+    internal static void SDotNetCheckBoxSetFont(SDotNetCheckBox* b, tagLOGFONTW* lf, int bRedraw)
     {
         CheckBox box = CheckBoxOf(b);
         box.Font = FontFromLogFont(lf);
@@ -241,12 +241,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The base view's OnDraw: the hosted control paints itself, so it draws nothing.</summary>
-    internal static void eqj(ControlView* b, SDC* pDC)
+    internal static void ControlViewOnDraw(ControlView* b, SDC* pDC)
     {
     }
 
     /// <summary>The class's runtime class: +4 the object size.</summary>
-    internal static CRuntimeClass* epb()
+    internal static CRuntimeClass* CheckboxControlDataGetThisClass()
     {
         if (s_checkboxClass == null)
         {
@@ -257,7 +257,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CButton's destructor: destroys its window.</summary>
-    internal static void exi(CButton* b)
+    internal static void ButtonDestruct(CButton* b)
     {
         WndDestroyWindow((CWnd*)b);
     }
@@ -266,6 +266,6 @@ internal unsafe partial class Module1
     internal static void OnCheckBoxCheckedChanged(SDotNetCheckBox* b, object sender, EventArgs e)
     {
         CheckBox box = CheckBoxOf(b);
-        ffj(WndFromHandle((HWND__*)box.Parent.Handle), uint.Parse(box.Name));
+        WndSendCommand(WndFromHandle((HWND__*)box.Parent.Handle), uint.Parse(box.Name));
     }
 }

@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     internal static readonly List<KeyValuePair<int, uint>> Commands = new List<KeyValuePair<int, uint>>();
 
     /// <summary>Makes the screen font's handle from its LOGFONT, once.</summary>
-    internal static void fee(ScreenFont* b)
+    internal static void ScreenFontCreateHandle(ScreenFont* b)
     {
         if (b != null && *(int*)((byte*)b + 4) == 0)
         {
@@ -35,11 +35,11 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static int exf(TextControlData* b) => *(int*)((byte*)b + 1004);
+    internal static int TextControlDataGetTextDirection(TextControlData* b) => *(int*)((byte*)b + 1004);
 
     /// <summary>CWnd::ModifyStyle: the window's style bits are kept here; 0x2000 (right-to-left
     /// reading) is the control's RightToLeft. Gives 0 when nothing changed.</summary>
-    internal static int ewl(CWnd* b, uint dwRemove, uint dwAdd, uint nFlags)
+    internal static int WndModifyStyle(CWnd* b, uint dwRemove, uint dwAdd, uint nFlags)
     {
         Control c = ControlOf(b);
         int h = *(int*)((byte*)b + 32);
@@ -60,20 +60,20 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static FormatDoc* fdk(TextControlData* b) => (FormatDoc*)*(int*)((byte*)b + 1008);
+    internal static FormatDoc* TextControlDataGetFormatDoc(TextControlData* b) => (FormatDoc*)*(int*)((byte*)b + 1008);
 
-    internal static SelectionManager* ffp(FormatDoc* b) => (SelectionManager*)*(int*)((byte*)b + 100);
+    internal static SelectionManager* FormatDocGetSelectionManager(FormatDoc* b) => (SelectionManager*)*(int*)((byte*)b + 100);
 
-    internal static TextControlData.Placement ffs(TextControlData* b) => (TextControlData.Placement)(*(int*)((byte*)b + 1000));
+    internal static TextControlData.Placement TextControlDataGetPlacement(TextControlData* b) => (TextControlData.Placement)(*(int*)((byte*)b + 1000));
 
     /// <summary>Sends WM_COMMAND with the id to the window.</summary>
-    internal static void ffj(CWnd* b, uint commandId)
+    internal static void WndSendCommand(CWnd* b, uint commandId)
     {
         Commands.Add(new KeyValuePair<int, uint>(*(int*)((byte*)b + 32), commandId));
     }
 
     /// <summary>CGdiObject::Attach: 0 for a null handle.</summary>
-    internal static int fgj(CGdiObject* b, void* hObject)
+    internal static int GdiObjectAttach(CGdiObject* b, void* hObject)
     {
         if (hObject == null)
         {

@@ -43,7 +43,7 @@ public unsafe class TextControlTests
       *(int*)(data + 1004) = 2;
       Module1.UpdateTextDirectionStyle((TextControlView*)view);
       Assert.Equal(RightToLeft.Yes, edit.RightToLeft);
-      Assert.Equal(0, Module1.ewl(control, 0, 0x2000, 0));
+      Assert.Equal(0, Module1.WndModifyStyle(control, 0, 0x2000, 0));
       *(int*)(data + 1004) = 1;
       Module1.UpdateTextDirectionStyle((TextControlView*)view);
       Assert.Equal(RightToLeft.No, edit.RightToLeft);
