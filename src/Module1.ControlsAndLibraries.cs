@@ -267,7 +267,7 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* BTSymbolButtonGetMessageMap(BTSymbolButton* b)
     {
-        return dwx();
+        return BTSymbolButtonGetThisMessageMap();
     }
 
     internal static unsafe void BTSymbolButtonSetEditControl(BTSymbolButton* b, CWnd* editControl)
@@ -285,8 +285,8 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void BTSymbolButtonOnLButtonUp(BTSymbolButton* b, uint nFlags, CPoint point)
     {
-        fgq((SBitmapButton*)b, nFlags, point);
-        dxf(b);
+        BitmapButtonOnLButtonUp((SBitmapButton*)b, nFlags, point);
+        BTSymbolButtonShowSymbolDialog(b);
     }
 
     /// <summary>
@@ -295,10 +295,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void BTSymbolButtonOnKey(BTSymbolButton* b, uint nChar, uint nRepCnt, uint nFlags)
     {
-        fad((CWnd*)b);
+        WndDefault((CWnd*)b);
         if (nChar == 32u)
         {
-            dxf(b);
+            BTSymbolButtonShowSymbolDialog(b);
         }
     }
 
@@ -412,7 +412,7 @@ internal partial class Module1
             FormatDoc* document = GetCurrentFormatDoc(false);
             if (document != null)
             {
-                fid(document, newRecord, 0);
+                FormatDocGoToRecord(document, newRecord, 0);
             }
         }
     }
@@ -455,10 +455,10 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool RichTextViewUpdate(RichTextDotNetView* b)
     {
-        bool changed = ecc(b);
-        uint version = eci(b);
-        // Example: with the stored version at 5, no change, and eci returning 5, the method skips
-        // work. If eci returns 6, it renders and stores 6.
+        bool changed = RichTextViewIsChanged(b);
+        uint version = RichTextViewGetVersion(b);
+        // Example: with the stored version at 5, no change, and RichTextViewGetVersion returning 5, the method skips
+        // work. If RichTextViewGetVersion returns 6, it renders and stores 6.
         if (!changed && (int)version == *(int*)((nint)b + 144))
         {
             return false;
@@ -471,7 +471,7 @@ internal partial class Module1
             SimpleStringEmpty(tempFile);
         }
         *(sbyte*)((nint)b + 124) = 1;
-        // Modes 1 and 2 return before ece runs, so the stored version is not updated and the next
+        // Modes 1 and 2 return before RichTextViewRender runs, so the stored version is not updated and the next
         // call tries again. Unknown modes are reset to 0 and then rendered.
         switch (*(int*)((nint)b + 116))
         {
@@ -484,7 +484,7 @@ internal partial class Module1
                 *(int*)((nint)b + 116) = 0;
                 break;
         }
-        ece(b);
+        RichTextViewRender(b);
         *(int*)((nint)b + 144) = (int)version;
         return true;
     }
@@ -557,7 +557,7 @@ internal partial class Module1
         {
             *(sbyte*)((nint)b + 108) = 0;
         }
-        return fje((CWnd*)b, pMsg);
+        return WndPreTranslateMessage((CWnd*)b, pMsg);
     }
 
     internal static unsafe void DestroyControlWindow(Microsoft.VisualC.MFC.hl* b)
@@ -577,7 +577,7 @@ internal partial class Module1
         try
         {
             // A failed allocation gives a null navigator instead of an exception.
-            navigator = memory != null ? edf(memory) : null;
+            navigator = memory != null ? BTWinFormsDataNavigatorConstruct(memory) : null;
             constructed = true;
         }
         finally
@@ -625,13 +625,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool RepositoryIsLibraryPath(char* path)
     {
-        return eek(path) == (SRepositorySupport.PathType)1;
+        return RepositoryGetPathType(path) == (SRepositorySupport.PathType)1;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool RepositoryIsPromptForCheckInEnabled()
     {
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         if (support != null)
         {
             return support.IsPromptForCheckInEnabled();
@@ -647,7 +647,7 @@ internal partial class Module1
     internal static unsafe bool RepositoryHasNewerRevision(char* path, bool* getPublished)
     {
         *getPublished = true;
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         if (support == null)
         {
             return false;
@@ -664,7 +664,7 @@ internal partial class Module1
 
     internal static void RepositorySetPromptForCheckInEnabled([MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         if (support != null)
         {
             support.SetPromptForCheckInEnabled(bEnabled);
@@ -674,7 +674,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool RepositoryDraftExists(char* path)
     {
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         if (support != null)
         {
             return support.DraftExists(new string(path));
@@ -684,7 +684,7 @@ internal partial class Module1
 
     internal static void RepositoryDisposeClientSupport()
     {
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         if (support != null)
         {
             ((IDisposable)support).Dispose();
@@ -733,7 +733,7 @@ internal partial class Module1
         void* previousBuffer = *(void**)((nint)b + 8);
         if (previousBuffer != null)
         {
-            epz(previousBuffer);
+            FreeMemory(previousBuffer);
             *(int*)((nint)b + 8) = 0;
         }
         *nAlgorithm = default(SSecurityCenterSupport.EncryptionAlgorithm);
@@ -757,7 +757,7 @@ internal partial class Module1
             {
                 // The buffer is owned by the support object and released on the next call. Callers
                 // must not free it.
-                void* buffer = eps((uint)length);
+                void* buffer = AllocateMemory((uint)length);
                 *(void**)((nint)b + 8) = buffer;
                 Marshal.Copy(keyBytes, 0, (IntPtr)buffer, keyBytes.Length);
                 *ppKeyBytes = (byte*)buffer;
@@ -852,12 +852,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// eia prepares the form first. A missing parent window gives a zero owner handle, so the form
+    /// SSymbolDialogEnsureForm prepares the form first. A missing parent window gives a zero owner handle, so the form
     /// is shown without an owner.
     /// </summary>
     internal static unsafe void SSymbolDialogShow(SSymbolDialog* b)
     {
-        eia(b);
+        SSymbolDialogEnsureForm(b);
         HWND__* parentHandle;
         CWnd* parent = *(CWnd**)((nint)b + 28);
         if (parent == null)
@@ -876,7 +876,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool SSymbolDialogShowModal(SSymbolDialog* b)
     {
-        eia(b);
+        SSymbolDialogEnsureForm(b);
         Form form = (Form)GetGcRootTarget((void*)((nint)b + 12));
         return form.ShowDialog() == DialogResult.OK;
     }

@@ -196,7 +196,7 @@ internal unsafe partial class Module1
 
   internal static AFX_MSGMAP* LabelFormatRevisionLogDialogGetMessageMap(LabelFormatRevisionLogDialog* b)
   {
-    return dff();
+    return LabelFormatRevisionLogDialogGetThisMessageMap();
   }
 
   internal static void LabelFormatRevisionLogDialogShowItem(LabelFormatRevisionLogDialog* b, bool bShow) {
@@ -346,7 +346,7 @@ internal unsafe partial class Module1
           Guid guid = new Guid((uint) *(int*) (p + 8), *(ushort*) (p + 12), *(ushort*) (p + 14), p[16], p[17], p[18], p[19], p[20], p[21], p[22], p[23]);
           // The page number comes from offset 24, the same field LabelImageSetPageNumber writes.
           SMsgDataServices.LogLabelImage(guid, buffer, stringUni, *(int*) (p + 24), nLabel, labelBack);
-          PerformancePublisher* nativePublisher = dbg();
+          PerformancePublisher* nativePublisher = GetPerformancePublisher();
           if (nativePublisher != null)
               PublisherIncrementCounter5(nativePublisher);
       }
@@ -622,17 +622,17 @@ internal unsafe partial class Module1
 
   internal static void RegisterPerformanceCounters()
   {
-    dib();
+    RegisterPerformanceCategory();
   }
 
   internal static void UnregisterPerformanceCounters()
   {
-    dic();
+    UnregisterPerformanceCategory();
   }
 
   internal static void CreatePerformanceCounters()
   {
-    dbg();
+    GetPerformancePublisher();
   }
 
   /// <summary>

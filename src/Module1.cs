@@ -391,7 +391,7 @@ internal partial class Module1
 		if (ptr != null)
 		{
 			// Logging completes only when the print-data singleton exists.
-			SMsgDataServices.CompleteLogging(*Module1.ese(ptr));
+			SMsgDataServices.CompleteLogging(*Module1.ReturnPrintDataGetPrintJobGuid(ptr));
 		}
 	}
 
@@ -457,7 +457,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceStart()
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
+		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherIncrementCounter1(ptr);
@@ -466,7 +466,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceStop()
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
+		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherIncrementCounter2(ptr);
@@ -475,7 +475,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceSize(int nSize)
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.dbg();
+		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherSetRawValue(ptr, nSize);
@@ -536,7 +536,7 @@ internal partial class Module1
 		// released.
 		if (ptr != null)
 		{
-			Module1.eru(ptr);
+			Module1.XmlStringDestruct(ptr);
 			Module1.delete((void*)ptr);
 		}
 	}

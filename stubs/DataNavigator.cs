@@ -60,7 +60,7 @@ internal unsafe partial class Module1
     internal static FormatDoc* s_currentFormatDoc;
 
     /// <summary>The navigator's constructor: hosts a new strip and makes the delegate map.</summary>
-    internal static BTWinFormsDataNavigator* edf(BTWinFormsDataNavigator* b)
+    internal static BTWinFormsDataNavigator* BTWinFormsDataNavigatorConstruct(BTWinFormsDataNavigator* b)
     {
         HostControl((CWnd*)b, new BarTender.Managed.DataNavigationStrip());
         *(int*)((byte*)b + 88) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
@@ -69,12 +69,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::PreTranslateMessage: the message is not translated.</summary>
-    internal static int fje(CWnd* b, tagMSG* pMsg) => 0;
+    internal static int WndPreTranslateMessage(CWnd* b, tagMSG* pMsg) => 0;
 
     /// <summary>The module asks with bCreate false: no document is made.</summary>
     internal static FormatDoc* GetCurrentFormatDoc(bool bCreate) => s_currentFormatDoc;
 
-    internal static void fid(FormatDoc* b, int record, int flags)
+    internal static void FormatDocGoToRecord(FormatDoc* b, int record, int flags)
     {
         *(int*)((byte*)b + 196) = record;
     }

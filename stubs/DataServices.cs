@@ -62,10 +62,10 @@ internal unsafe partial class Module1
 {
     private static CRuntimeClass* s_objectClass;
 
-    internal static _GUID* ese(XMLReturnPrintDataSingleton* b) => (_GUID*)((byte*)b + 8);
+    internal static _GUID* ReturnPrintDataGetPrintJobGuid(XMLReturnPrintDataSingleton* b) => (_GUID*)((byte*)b + 8);
 
     /// <summary>SXmlString's destructor.</summary>
-    internal static void eru(SXmlString* b) => StringDestruct((ATL.CStringT*)b);
+    internal static void XmlStringDestruct(SXmlString* b) => StringDestruct((ATL.CStringT*)b);
 
     /// <summary>SObject::operator=: the data, not the vtable.</summary>
     internal static void AssignObject(SObject* b, SObject* source)

@@ -166,12 +166,12 @@ internal unsafe partial class Module1
     /// <summary>The program's client support: set when it connects to a library, else null.</summary>
     internal static RepositoryClientSupport s_repositoryClientSupport;
 
-    internal static RepositoryClientSupport eeh() => s_repositoryClientSupport;
+    internal static RepositoryClientSupport GetRepositoryClientSupport() => s_repositoryClientSupport;
 
     /// <summary>A library path lies under the connected library's root.</summary>
-    internal static SRepositorySupport.PathType eek(char* path)
+    internal static SRepositorySupport.PathType RepositoryGetPathType(char* path)
     {
-        RepositoryClientSupport support = eeh();
+        RepositoryClientSupport support = GetRepositoryClientSupport();
         bool library = support != null && new string(path).StartsWith(support.Root, StringComparison.OrdinalIgnoreCase);
         return library ? SRepositorySupport.PathType.Library : SRepositorySupport.PathType.Local;
     }

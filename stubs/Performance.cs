@@ -18,7 +18,7 @@ internal unsafe partial class Module1
     private static PerformancePublisher* s_publisher;
 
     /// <summary>Registers the category with every counter and its total twin.</summary>
-    internal static void dib()
+    internal static void RegisterPerformanceCategory()
     {
         if (PerformanceCounterCategory.Exists(PerformanceCategory))
         {
@@ -33,7 +33,7 @@ internal unsafe partial class Module1
         PerformanceCounterCategory.Create(PerformanceCategory, "", PerformanceCounterCategoryType.MultiInstance, counters);
     }
 
-    internal static void dic()
+    internal static void UnregisterPerformanceCategory()
     {
         if (PerformanceCounterCategory.Exists(PerformanceCategory))
         {
@@ -43,7 +43,7 @@ internal unsafe partial class Module1
 
     /// <summary>The publisher, made on first use; it publishes only if the category was registered
     /// by then.</summary>
-    internal static PerformancePublisher* dbg()
+    internal static PerformancePublisher* GetPerformancePublisher()
     {
         if (s_publisher != null)
         {

@@ -19,5 +19,5 @@ internal unsafe partial class Module1
     private static IntPtr s_revisionLogMessageMap;
 
     /// <summary>The dialog's message map.</summary>
-    internal static AFX_MSGMAP* dff() => NewMessageMap(ref s_revisionLogMessageMap);
+    internal static AFX_MSGMAP* LabelFormatRevisionLogDialogGetThisMessageMap() => NewMessageMap(ref s_revisionLogMessageMap);
 }

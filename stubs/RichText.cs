@@ -28,13 +28,13 @@ namespace BarTender.Managed
 
 internal unsafe partial class Module1
 {
-    internal static bool ecc(RichTextDotNetView* b) => *(int*)((byte*)b + 8) != 0;
+    internal static bool RichTextViewIsChanged(RichTextDotNetView* b) => *(int*)((byte*)b + 8) != 0;
 
-    internal static uint eci(RichTextDotNetView* b) => *(uint*)((byte*)b + 4);
+    internal static uint RichTextViewGetVersion(RichTextDotNetView* b) => *(uint*)((byte*)b + 4);
 
     /// <summary>Renders the lines into a new temp file, registers the view under its name and
     /// clears the changed count.</summary>
-    internal static void ece(RichTextDotNetView* b)
+    internal static void RichTextViewRender(RichTextDotNetView* b)
     {
         byte* v = (byte*)b;
         var lines = new string[*(int*)(v + 92)];

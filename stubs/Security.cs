@@ -30,9 +30,9 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static void* eps(uint size) => malloc(size);
+    internal static void* AllocateMemory(uint size) => malloc(size);
 
-    internal static void epz(void* p)
+    internal static void FreeMemory(void* p)
     {
         free(p);
     }

@@ -42,17 +42,17 @@ internal unsafe partial class Module1
 {
     private static IntPtr s_symbolButtonMap;
 
-    internal static AFX_MSGMAP* dwx() => NewMessageMap(ref s_symbolButtonMap);
+    internal static AFX_MSGMAP* BTSymbolButtonGetThisMessageMap() => NewMessageMap(ref s_symbolButtonMap);
 
     /// <summary>CButton's default mouse release: the button pops up (BM_SETSTATE 0).</summary>
-    internal static void fgq(SBitmapButton* b, uint nFlags, CPoint point)
+    internal static void BitmapButtonOnLButtonUp(SBitmapButton* b, uint nFlags, CPoint point)
     {
         SendMessageW((HWND__*)*(int*)((byte*)b + 32), 243u, 0u, 0);
     }
 
     /// <summary>The symbol action: shows the symbol dialog, made on first use with the button's
     /// parent window as its parent and the button as its callback object.</summary>
-    internal static void dxf(BTSymbolButton* b)
+    internal static void BTSymbolButtonShowSymbolDialog(BTSymbolButton* b)
     {
         byte* dialog = (byte*)*(int*)((byte*)b + 292);
         if (dialog == null)
@@ -68,13 +68,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::Default for the key message: nothing the module observes.</summary>
-    internal static void fad(CWnd* b)
+    internal static void WndDefault(CWnd* b)
     {
     }
 
     /// <summary>Makes the form when there is none or it was disposed (closed), and subscribes the
     /// dialog's proxy to its FormClosed and VisibleChanged.</summary>
-    internal static void eia(SSymbolDialog* b)
+    internal static void SSymbolDialogEnsureForm(SSymbolDialog* b)
     {
         int* slot = (int*)((byte*)b + 12);
         if (*slot == 0)

@@ -20,7 +20,7 @@ public unsafe class PerformanceTests
   /// <summary>The publisher's counter at the offset, read back through a read-only counter.</summary>
   internal static long Read(int offset)
   {
-    var c = (PerformanceCounter)GCHandle.FromIntPtr((IntPtr)(*(int*)((byte*)Module1.dbg() + offset))).Target;
+    var c = (PerformanceCounter)GCHandle.FromIntPtr((IntPtr)(*(int*)((byte*)Module1.GetPerformancePublisher() + offset))).Target;
     return new PerformanceCounter(c.CategoryName, c.CounterName, c.InstanceName, true).RawValue;
   }
 
@@ -41,7 +41,7 @@ public unsafe class PerformanceTests
   [Fact]
   public void NothingMovesWhileTheEnableByteIsClear()
   {
-    byte* publisher = (byte*)Module1.dbg();
+    byte* publisher = (byte*)Module1.GetPerformancePublisher();
     Assert.Equal(1, publisher[64]);
     long[] was = ReadAll();
     publisher[64] = 0;
