@@ -61,7 +61,7 @@ internal partial class JobEventsMonitor : IDisposable
         // Manual reset: once set, the event stays signalled for every waiter until it is reset.
         m_completedEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
         m_lastStatus = string.Empty;
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
@@ -123,7 +123,7 @@ internal partial class JobEventsMonitor : IDisposable
     /// </summary>
     public static unsafe void Initialize(char* printerName, uint spoolerId)
     {
-        IntPtr namePointer = new IntPtr((void*)printerName);
+        IntPtr namePointer = new IntPtr(printerName);
         Initialize(Marshal.PtrToStringUni(namePointer), spoolerId);
     }
 
@@ -139,7 +139,7 @@ internal partial class JobEventsMonitor : IDisposable
     private static unsafe void OnJobCancelled(JobEventInfo eventInfo)
     {
         m_lastStatus = "Cancelled";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34151u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34151u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
         FinalizeJob(eventInfo);
     }
@@ -147,35 +147,35 @@ internal partial class JobEventsMonitor : IDisposable
     private static unsafe void OnJobStarted(JobEventInfo eventInfo)
     {
         m_lastStatus = "Sending";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34152u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34152u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
     private static unsafe void OnJobSent(JobEventInfo eventInfo)
     {
         m_lastStatus = "Sent";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34153u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34153u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
     private static unsafe void OnJobPrinted(JobEventInfo eventInfo)
     {
         m_lastStatus = "Sent (Printing Verified)";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34154u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34154u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
     private static unsafe void OnJobPaused(JobEventInfo eventInfo)
     {
         m_lastStatus = "Paused";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34155u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34155u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
     private static unsafe void OnJobResumed(JobEventInfo eventInfo)
     {
         m_lastStatus = "Resumed";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34156u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34156u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
@@ -188,7 +188,7 @@ internal partial class JobEventsMonitor : IDisposable
     private static unsafe void OnJobSpooled(JobEventInfo eventInfo)
     {
         m_lastStatus = "Queued";
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34157u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34157u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 
@@ -201,27 +201,27 @@ internal partial class JobEventsMonitor : IDisposable
         m_lastStatus = "Unknown";
         if (errorInfo.Type == ErrorType.PrinterError)
         {
-            IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34158u)));
+            IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34158u)));
             m_lastStatusDescription = Marshal.PtrToStringUni(description);
         }
         else if (errorInfo.Type == ErrorType.FileError)
         {
-            IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34161u)));
+            IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34161u)));
             m_lastStatusDescription = Marshal.PtrToStringUni(description);
         }
         else if (errorInfo.Type == ErrorType.ControlFileError)
         {
-            IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34160u)));
+            IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34160u)));
             m_lastStatusDescription = Marshal.PtrToStringUni(description);
         }
         else if (errorInfo.Type == ErrorType.DataFileError)
         {
-            IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34159u)));
+            IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34159u)));
             m_lastStatusDescription = Marshal.PtrToStringUni(description);
         }
         else if (errorInfo.Type == ErrorType.DataQueueError)
         {
-            IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
+            IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
             m_lastStatusDescription = Marshal.PtrToStringUni(description);
         }
         else
@@ -303,7 +303,7 @@ internal partial class JobEventsMonitor : IDisposable
         m_printerName = null;
         m_completedEvent.Reset();
         m_lastStatus = string.Empty;
-        IntPtr description = new IntPtr((void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
+        IntPtr description = new IntPtr(Module1.SimpleStringGetString((ATL.CSimpleStringT*)Module1.GetString(34149u)));
         m_lastStatusDescription = Marshal.PtrToStringUni(description);
     }
 }

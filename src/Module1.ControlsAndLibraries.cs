@@ -252,7 +252,7 @@ internal partial class Module1
 
     internal static unsafe int CreateFontFromLogFont(CFont* b, tagLOGFONTW* lpLogFont)
     {
-        return GdiObjectAttach((CGdiObject*)b, (void*)CreateFontIndirectW(lpLogFont));
+        return GdiObjectAttach((CGdiObject*)b, CreateFontIndirectW(lpLogFont));
     }
 
     internal static unsafe void InitializeWindowMessage1()
@@ -584,7 +584,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)memory);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), memory);
             }
         }
         *(BTWinFormsDataNavigator**)b = navigator;
@@ -868,7 +868,7 @@ internal partial class Module1
         {
             parentHandle = *(HWND__**)((nint)parent + 32);
         }
-        IntPtr owner = new IntPtr((void*)parentHandle);
+        IntPtr owner = new IntPtr(parentHandle);
         SymbolForm form = (SymbolForm)GetGcRootTarget((void*)((nint)b + 12));
         form.Show(owner);
     }

@@ -129,7 +129,7 @@ internal unsafe partial class Module1
     if (gcHandle.Target == null) {
       DataValuesPage.delegate_proxy_type delegateProxyType = new DataValuesPage.delegate_proxy_type(pNativeTarget);
       GCHandle proxyHandle = (GCHandle) new IntPtr(*(int*) ((byte*) b + 4));
-      proxyHandle.Target = (object) delegateProxyType;
+      proxyHandle.Target = delegateProxyType;
     }
     GCHandle resultHandle = (GCHandle) new IntPtr(*(int*) ((byte*) b + 4));
     return (DataValuesPage.delegate_proxy_type) resultHandle.Target;
@@ -175,7 +175,7 @@ internal unsafe partial class Module1
     try {
       return (DotNetPage*) DataValuesPageConstruct(page);
     } catch {
-      DeleteMemory((void*) page);
+      DeleteMemory(page);
       throw;
     }
   }
@@ -189,7 +189,7 @@ internal unsafe partial class Module1
     try {
       return (DotNetDatasourcedPage*) ScalePageConstruct(page);
     } catch {
-      DeleteMemory((void*) page);
+      DeleteMemory(page);
       throw;
     }
   }
@@ -336,9 +336,9 @@ internal unsafe partial class Module1
   {
       try
       {
-          IntPtr tempFilePtr = new IntPtr((void*) SimpleStringGetString((ATL.CSimpleStringT*) sTempFile));
+          IntPtr tempFilePtr = new IntPtr(SimpleStringGetString((ATL.CSimpleStringT*) sTempFile));
           byte[] buffer = File.ReadAllBytes(Marshal.PtrToStringUni(tempFilePtr));
-          IntPtr formatPtr = new IntPtr((void*) SimpleStringGetString((ATL.CSimpleStringT*) sImageFormatType));
+          IntPtr formatPtr = new IntPtr(SimpleStringGetString((ATL.CSimpleStringT*) sImageFormatType));
           string stringUni = Marshal.PtrToStringUni(formatPtr);
           byte* p = (byte*) b;
           // The data-services log id is rebuilt field by field from 16 bytes at offset 8 in Guid
@@ -373,9 +373,9 @@ internal unsafe partial class Module1
     if (pchFrom == null)
       return -2147024882;
     if (SysStringLen((char*) *(int*) b) > 0U)
-      AtlCheckedMemcpy((void*) pchFrom, (uint) (total * 2), (void*) *(int*) b, (uint) (length * 2));
+      AtlCheckedMemcpy(pchFrom, (uint) (total * 2), (void*) *(int*) b, (uint) (length * 2));
     uint num3 = (uint) (nLen * 2);
-    AtlCheckedMemcpy((void*) (pchFrom + length), num3, (void*) lpsz, num3);
+    AtlCheckedMemcpy(pchFrom + length, num3, lpsz, num3);
     // The terminator goes at index total, one past the last copied char, inside the slot the
     // allocation reserves for it.
     pchFrom[total] = '\0';
@@ -492,7 +492,7 @@ internal unsafe partial class Module1
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) ((byte*) b + 12));
     if (gcHandle.Target == null)
       return;
-    ((PerformanceCounter) gcHandle.Target).RawValue = (long) nSize;
+    ((PerformanceCounter) gcHandle.Target).RawValue = nSize;
   }
 
   internal static void PublisherIncrementCounter3(PerformancePublisher* b) {
@@ -570,7 +570,7 @@ internal unsafe partial class Module1
     // The slot must already hold an allocated handle; assigning only swaps its target and
     // allocates nothing.
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
-    gcHandle.Target = (object) t;
+    gcHandle.Target = t;
     return b;
   }
 
@@ -585,7 +585,7 @@ internal unsafe partial class Module1
   {
     // The handle starts out empty; StringHandleAssign later sets its Target, and StringHandleFree
     // must run exactly once to release it.
-    IntPtr firedHandle = (IntPtr) GCHandle.Alloc((object) null);
+    IntPtr firedHandle = (IntPtr) GCHandle.Alloc(null);
     *(int*) b = (int) firedHandle.ToPointer();
     return b;
   }
@@ -602,7 +602,7 @@ internal unsafe partial class Module1
   internal static GcRootString* StringHandleAssign(GcRootString* b, string t)
   {
     GCHandle gcHandle = (GCHandle) new IntPtr(*(int*) b);
-    gcHandle.Target = (object) t;
+    gcHandle.Target = t;
     return b;
   }
 

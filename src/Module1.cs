@@ -66,7 +66,7 @@ internal partial class Module1
 			// is released before unwinding.
 			if (!flag)
 			{
-				Module1.___CxxCallUnwindDelDtor((delegate*<void*, void>)(&Module1.DeleteMemory), (void*)ptr);
+				Module1.___CxxCallUnwindDelDtor((delegate*<void*, void>)(&Module1.DeleteMemory), ptr);
 			}
 		}
 		return (CObject*)ptr2;
@@ -100,7 +100,7 @@ internal partial class Module1
 		{
 			if (!flag)
 			{
-				Module1.___CxxCallUnwindDelDtor((delegate*<void*, void>)(&Module1.DeleteMemory), (void*)ptr);
+				Module1.___CxxCallUnwindDelDtor((delegate*<void*, void>)(&Module1.DeleteMemory), ptr);
 			}
 		}
 		return (ObjectData*)ptr2;
@@ -118,15 +118,15 @@ internal partial class Module1
 			// Each string is written as a length prefix followed by its UTF-16 characters, so byte
 			// count is length shifted left by one (e.g. 5 chars write 10 bytes).
 			Module1.AfxWriteStringLength(ptr2, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr), 1);
-			Module1.ArchiveWrite(ptr2, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr) << 1));
+			Module1.ArchiveWrite(ptr2, Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr) << 1));
 			ATL.CStringT* ptr3 = (ATL.CStringT*)((byte*)b + 1064);
 			CArchive* ptr4 = (CArchive*)((byte*)ar + 4);
 			Module1.AfxWriteStringLength(ptr4, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3), 1);
-			Module1.ArchiveWrite(ptr4, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr3), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3) << 1));
+			Module1.ArchiveWrite(ptr4, Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr3), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr3) << 1));
 			ATL.CStringT* ptr5 = (ATL.CStringT*)((byte*)b + 1068);
 			CArchive* ptr6 = (CArchive*)((byte*)ar + 4);
 			Module1.AfxWriteStringLength(ptr6, (uint)Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5), 1);
-			Module1.ArchiveWrite(ptr6, (void*)Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr5), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5) << 1));
+			Module1.ArchiveWrite(ptr6, Module1.SimpleStringGetString((ATL.CSimpleStringT*)ptr5), (uint)(Module1.SimpleStringGetLength((ATL.CSimpleStringT*)ptr5) << 1));
 			// Load and store must keep the same order: three strings at 1060, 1064, 1068, then the
 			// int at 1076.
 			Module1.ArchiveWriteInt((CArchive*)((byte*)ar + 4), *(int*)((byte*)b + 1076));
@@ -387,7 +387,7 @@ internal partial class Module1
 
 	internal unsafe static void CompleteDataServicesLogging()
 	{
-		XMLReturnPrintDataSingleton* ptr = (XMLReturnPrintDataSingleton*)Module1.GetReturnPrintData();
+		XMLReturnPrintDataSingleton* ptr = Module1.GetReturnPrintData();
 		if (ptr != null)
 		{
 			// Logging completes only when the print-data singleton exists.
@@ -457,7 +457,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceStart()
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
+		PerformancePublisher* ptr = Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherIncrementCounter1(ptr);
@@ -466,7 +466,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceStop()
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
+		PerformancePublisher* ptr = Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherIncrementCounter2(ptr);
@@ -475,7 +475,7 @@ internal partial class Module1
 
 	internal unsafe static void PublishPerformanceSize(int nSize)
 	{
-		PerformancePublisher* ptr = (PerformancePublisher*)Module1.GetPerformancePublisher();
+		PerformancePublisher* ptr = Module1.GetPerformancePublisher();
 		if (ptr != null)
 		{
 			Module1.PublisherSetRawValue(ptr, nSize);
@@ -537,7 +537,7 @@ internal partial class Module1
 		if (ptr != null)
 		{
 			Module1.XmlStringDestruct(ptr);
-			Module1.delete((void*)ptr);
+			Module1.delete(ptr);
 		}
 	}
 
@@ -578,7 +578,7 @@ internal partial class Module1
 
 	internal unsafe static void CopyMemoryChecked(void* _S1, uint _S1max, void* _S2, uint _N)
 	{
-		int errorCode = (int)Module1.memcpy_s(_S1, _S1max, _S2, _N);
+		int errorCode = Module1.memcpy_s(_S1, _S1max, _S2, _N);
 		switch (errorCode)
 		{
 		// 0 is success and 80 (STRUNCATE) is also accepted; 12 (ENOMEM) throws a memory exception,
@@ -704,7 +704,7 @@ internal partial class Module1
 	{
 		// Runs when a refresh is forced by the flag at offset 597 or when the combo selection
 		// (CB_GETCURSEL, 327) differs from the last one cached at offset 584.
-		if (*(byte*)((byte*)b + 597) != 0 || *(int*)((byte*)b + 584) != Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 224)), 327U, 0U, 0))
+		if (*((byte*)b + 597) != 0 || *(int*)((byte*)b + 584) != Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 224)), 327U, 0U, 0))
 		{
 			int num = Module1.SendMessageW((HWND__*)(*(int*)((byte*)b + 224)), 327U, 0U, 0);
 			// Selection 0 is the manual source and 1 the database source; any other index only
@@ -783,7 +783,7 @@ internal partial class Module1
 				{
 					control5 = Module1.GetControlFromSite(ptr5);
 				}
-				((DataGridView)control5).Columns[1].ReadOnly = (*(byte*)((byte*)b + 589) != 0);
+				((DataGridView)control5).Columns[1].ReadOnly = (*((byte*)b + 589) != 0);
 				CWinFormsControlSite* ptr6 = (CWinFormsControlSite*)(*(int*)((byte*)b + 528));
 				Control control6 = null;
 				if (ptr6 != null)
@@ -791,7 +791,7 @@ internal partial class Module1
 					control6 = Module1.GetControlFromSite(ptr6);
 				}
 				((DataGridView)control6).ClearSelection();
-				byte b2 = (byte)((*(byte*)((byte*)b + 589)) == 0 ? 1 : 0);
+				byte b2 = (byte)(*((byte*)b + 589) == 0 ? 1 : 0);
 				Module1.DataValuesMirageSetEditable((DataValuesMirage*)((byte*)b + 536), b2 != 0);
 			}
 			// Re-read happens before the new selection is cached, so DataValuesPageUpdateGridColors
